@@ -114,10 +114,10 @@ public class Game : MonoBehaviour
         }
         CatDataModel _CM = JsonMapper.ToObject<CatDataModel>(saveData);
 
-        // Offline gold is granted before goldNum is overwritten by the saved gold on the next
-        // line, so that grant does not stay in the total.
-        GetGload(_CM.time, _CM.speed);
+        // The saved gold is set first, so the offline gold that GetGload then adds stays in the
+        // total.
         Data.goldNum = _CM.Gold;
+        GetGload(_CM.time, _CM.speed);
         Data.experience = _CM.Exper;
         Data.level = _CM.Level;
         ViewChange.Instence.InitView(Data.level);
@@ -290,7 +290,7 @@ public class Game : MonoBehaviour
     /// A nonzero _index picks that tile; 0 picks a random free one, so tile 0 itself can only come
     /// up randomly.
     /// </summary>
-    public int CreadCat(int level, bool isRandom, int _index, bool gift = false)
+    public int CreadCat(int level, bool isRandom, int _index = 0, bool gift = false)
     {
         int rN = GetRandom();
         if (_index != 0)
@@ -813,7 +813,7 @@ public class Game : MonoBehaviour
     /// <summary>
     /// 增加格子
     /// </summary>
-    public void GreadPoint(Transform _weizhi)
+    public void GreadPoint(Transform _weizhi = null)
     {
         Transform _transfrom;
         if (_weizhi == null)

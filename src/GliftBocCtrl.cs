@@ -72,7 +72,7 @@ public class GliftBocCtrl : MonoBehaviour
     }
     private void OnClickBtn()
     {
-        SoundCtrl.Instence.PlayerAudio("1", "oncClickBt");
+        SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
         // isOn true means the single upgrade is unused; the first press raises num by one, the
         // next press closes.
         if (isOn)
@@ -90,7 +90,7 @@ public class GliftBocCtrl : MonoBehaviour
     }
     private void OnClose()
     {
-        SoundCtrl.Instence.PlayerAudio("1", "oncClickBt");
+        SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
         gameObject.SetActive(false);
         BlackCtrl.INstence.SetFalse();
         Debug.Log(Box.name);

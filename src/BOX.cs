@@ -1,0 +1,38 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// 放箱子按钮: drops a box on a free tile, grey while none is free.
+/// </summary>
+public class BOX : MonoBehaviour
+{
+    public static BOX Instence;
+    private void Awake()
+    {
+        Instence = this;
+    }
+    void Start()
+    {
+        GetComponent<Button>().onClick.AddListener(() =>
+        {
+            SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+            // IsFull is true when a tile is free.
+            if (Game.Instence.IsFull())
+            {
+                Game.Instence.CreadCat(true, 0);
+                ChengJiuCtrl.Instence.AddCountForType(AchievementType.inputBox, 1);
+            }
+            else
+            {
+                Game.Instence.NotSpaceTrue();
+            }
+        });
+    }
+    /// <summary>
+    /// Called from Game.IsFull, possibly before Start, so the Image is looked up each time.
+    /// </summary>
+    public void UIChange(bool free)
+    {
+        GetComponent<Image>().color = free ? Color.white : Color.gray;
+    }
+}

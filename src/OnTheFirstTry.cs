@@ -1,0 +1,28 @@
+using UnityEngine;
+
+/// <summary>
+/// 新手引导 (on NewPage): two level-1 boxes to open and merge.
+/// </summary>
+public class OnTheFirstTry : MonoBehaviour
+{
+    public static OnTheFirstTry Instence;
+    public static bool IsOn;
+    private void Awake()
+    {
+        Instence = this;
+    }
+    public void InitPanel()
+    {
+        IsOn = true;
+        Game.Instence.CreadCat(false, 0);
+        Game.Instence.CreadCat(false, 0);
+    }
+    /// <summary>
+    /// 引导的第一次合成完成; hiding NewPage lets saving start.
+    /// </summary>
+    public void IfOpenBox()
+    {
+        IsOn = false;
+        gameObject.SetActive(false);
+    }
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// 新动物展示页
+/// </summary>
+public class ShowPageCtrl : MonoBehaviour
+{
+    public Image image;
+    public Text nameText;
+    public Button closeBtn;
+    void Start()
+    {
+        closeBtn.onClick.AddListener(() =>
+        {
+            gameObject.SetActive(false);
+            SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+        });
+    }
+    public void OnShow(int num)
+    {
+        image.sprite = Game.Instence.GetAnimalSpr(num);
+        nameText.text = Data.GetNameForLevel(num);
+    }
+}
