@@ -34,7 +34,7 @@ public class Host
 
     /// <summary>
     /// Registers the scenes and prefabs, loads scene_start and runs it until scene_main is active
-    /// and started.
+    /// and started, with what its Starts showed started too.
     /// </summary>
     public void Start()
     {
@@ -44,6 +44,7 @@ public class Host
         {
             Engine.Frame(FrameTime);
         }
+        Engine.Frame(FrameTime);
         Engine.Frame(FrameTime);
     }
 
