@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -98,6 +97,7 @@ public static class Scenes
         // The overlay sits under the pages, which are built after it.
         Add<Image>("Black", panel).gameObject.AddComponent<BlackCtrl>();
 
+        Data.GetAnimalData();
         buttomCtrl.photoPage = PhotoPage(panel);
         buttomCtrl.storePage = StorePage(panel);
         buttomCtrl.doubleGlodPage = DoubleGoldPage(panel);
@@ -170,10 +170,9 @@ public static class Scenes
         photo.prefab = Engine.Asset(() => AlbumEntry(null, 0, null).transform.parent.gameObject);
 
         // The album's 30 entries as InitUI lays them out, six a page, each with its animal's sprite.
-        JsonData animals = JsonMapper.ToObject(Resources.Load<TextAsset>("data/gold").text);
         for (int i = 0; i < 30; i++)
         {
-            photo.Images.Add(AlbumEntry(fathers[i / 6], i + 1, Art("TexTure/Animal/" + animals[i]["pic"])));
+            photo.Images.Add(AlbumEntry(fathers[i / 6], i + 1, Art("TexTure/Animal/" + Data.animalList[i]["pic"])));
         }
 
         // The page toggles, one group, each wired to its OnMouse.ToggleN as the Inspector would.
@@ -306,10 +305,9 @@ public static class Scenes
         gift.FXImage = Add<Image>("FXImage", page, 0, 100);
         gift.FXSprites = Frames();
         gift.imgSprs = new List<Sprite>();
-        JsonData animals = JsonMapper.ToObject(Resources.Load<TextAsset>("data/gold").text);
         for (int i = 0; i < 10; i++)
         {
-            gift.imgSprs.Add(Art("TexTure/Animal/" + animals[i]["pic"]));
+            gift.imgSprs.Add(Art("TexTure/Animal/" + Data.animalList[i]["pic"]));
         }
         return page.gameObject;
     }

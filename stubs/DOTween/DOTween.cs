@@ -42,7 +42,7 @@ namespace DG.Tweening
             }
             set(to);
             try { onComplete?.Invoke(); }
-            catch (Exception e) { Debug.LogException(e); Debug.ExceptionCount++; }
+            catch (Exception e) { Debug.LogException(e); }
             return false;
         }
     }

@@ -318,11 +318,7 @@ namespace UnityEngine
             op.isDone = true;
         }
 
-        internal static void Fail(Exception x)
-        {
-            Debug.LogException(x);
-            Debug.ExceptionCount++;
-        }
+        internal static void Fail(Exception x) => Debug.LogException(x);
 
         internal static MethodInfo Find(Type t, string n, int argc)
         {

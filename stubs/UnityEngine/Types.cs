@@ -96,12 +96,16 @@ namespace UnityEngine
 
     public static class Debug
     {
-        /// <summary>Not Unity API: exceptions caught from messages, coroutines, listeners and tweens.</summary>
+        /// <summary>Not Unity API: exceptions logged, as those caught from messages, coroutines, listeners and tweens are.</summary>
         public static int ExceptionCount;
         public static void Log(object message) => Console.Error.WriteLine(message);
         public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
-        public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
+        public static void LogException(Exception exception)
+        {
+            ExceptionCount++;
+            Console.Error.WriteLine("Exception: " + exception);
+        }
     }
 
     public static class Application
