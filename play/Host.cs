@@ -20,10 +20,10 @@ public class Host
         this.output = output;
     }
 
-    public static void Main()
+    public static void Main(string[] args)
     {
         Host host = new Host(Console.Out);
-        host.Start();
+        host.Start(args.Length > 0 ? args[0] : "scene_start");
         string line;
         while (!Application.quitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
         {
@@ -33,14 +33,15 @@ public class Host
     }
 
     /// <summary>
-    /// Registers the scenes and prefabs, loads scene_start and runs it until scene_main is active
-    /// and started, with what its Starts showed started too.
+    /// Registers the scenes and prefabs, loads the scene and runs it until the game's scene is
+    /// active and started (scene_main, when it is scene_start), with what its Starts showed started too.
     /// </summary>
-    public void Start()
+    public void Start(string scene = "scene_start")
     {
         Scenes.Register();
-        SceneManager.LoadScene("scene_start");
-        for (int i = 0; i < 3000 && SceneManager.GetActiveScene().name != "scene_main"; i++)
+        SceneManager.LoadScene(scene);
+        string game = scene == "scene_start" ? "scene_main" : scene;
+        for (int i = 0; i < 3000 && SceneManager.GetActiveScene().name != game; i++)
         {
             Engine.Frame(FrameTime);
         }
@@ -191,8 +192,9 @@ public class Host
     }
 
     /// <summary>
-    /// Prints an active object and its active children, indented: position, Text, Image sprite,
-    /// colour and fill, Toggle state and Button enabled.
+    /// Prints an active object and its active children, indented: position, Text, Image sprite (its
+    /// path under Resources), colour and fill, AudioSource clip, playing and volume, Toggle state and
+    /// Button enabled.
     /// </summary>
     private void Show(GameObject obj, int depth)
     {
@@ -207,7 +209,7 @@ public class Host
         Image image = obj.GetComponent<Image>();
         if (image != null)
         {
-            line.Append(" sprite=").Append(image.sprite == null ? "none" : image.sprite.name);
+            line.Append(" sprite=").Append(image.sprite == null ? "none" : image.sprite.path ?? image.sprite.name);
             if (image.color != Color.white)
             {
                 line.Append(" color=").Append(image.color);
@@ -215,6 +217,15 @@ public class Host
             if (image.fillAmount < 1)
             {
                 line.Append(" fill=").Append(image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
+            }
+        }
+        AudioSource audio = obj.GetComponent<AudioSource>();
+        if (audio != null)
+        {
+            line.Append(" clip=").Append(audio.clip == null ? "none" : audio.clip.name).Append(audio.isPlaying ? " playing" : "");
+            if (audio.volume < 1)
+            {
+                line.Append(" volume=").Append(audio.volume.ToString("0.00", CultureInfo.InvariantCulture));
             }
         }
         Toggle toggle = obj.GetComponent<Toggle>();

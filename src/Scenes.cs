@@ -1,10 +1,12 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Builds scene_start, scene_main and the prefabs with engine calls, in place of the editor's scene
-/// and prefab files: just the objects that the scripts look up or bind, named as they look them up.
+/// Builds scene_start, scene_main, the demo scene and the prefabs with engine calls, in place of the
+/// editor's scene and prefab files: just the objects that the scripts look up or bind, named as they
+/// look them up.
 /// Register hands them to the engine; the host and the tests call it.
 /// </summary>
 public static class Scenes
@@ -13,6 +15,7 @@ public static class Scenes
     {
         Engine.RegisterScene("scene_start", BuildStart);
         Engine.RegisterScene("scene_main", BuildMain);
+        Engine.RegisterScene("demo", BuildDemo);
         Engine.RegisterPrefab("floorAndAnim/point", () => Box(null));
         Engine.RegisterPrefab("floorAndAnim/Image", () => Animal(null));
         Engine.RegisterPrefab("UIpage/Curve", () =>
@@ -126,6 +129,18 @@ public static class Scenes
         music.loop = true;
         music.Play();
         buttomCtrl.setPage = SetPanel(panel, music);
+    }
+
+    /// <summary>
+    /// The demo scene: DemoController fills a list of plain cells.
+    /// </summary>
+    static void BuildDemo()
+    {
+        Transform canvas = Node("Canvas", null).transform;
+        Transform content = List(canvas, Engine.Asset(() => Node("Cell", null).AddComponent<ScrollCell>().gameObject));
+        // Its list is a private serialized field, set as the Inspector sets it.
+        typeof(DemoController).GetField("scroll", BindingFlags.NonPublic | BindingFlags.Instance)
+            .SetValue(canvas.gameObject.AddComponent<DemoController>(), content.parent.GetComponent<ScrollLoopController>());
     }
 
     static GameObject SetPanel(Transform panel, AudioSource music)
@@ -340,13 +355,13 @@ public static class Scenes
     }
 
     /// <summary>
-    /// The animal, child 1 of a tile: hidden until its box opens.
+    /// The animal, child 1 of a tile: hidden until its box opens, level 1 as every box starts.
     /// </summary>
     static GameObject Animal(Transform tile)
     {
         GameObject animal = Node("Image", tile, 0, 0, false);
         animal.AddComponent<Image>();
-        animal.AddComponent<CatData>();
+        animal.AddComponent<CatData>().number = 1;
         return animal;
     }
 

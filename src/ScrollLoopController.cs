@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 列表: one cell a data item, cells reused between calls.
+/// 列表: one cell a data item, cells reused between calls, 240 units a row from the top.
 /// </summary>
 public class ScrollLoopController : MonoBehaviour
 {
@@ -20,6 +20,7 @@ public class ScrollLoopController : MonoBehaviour
                 cells.Add(Instantiate(cellPrefab, content).GetComponent<ScrollCell>());
             }
             ScrollCell cell = cells[i];
+            cell.transform.localPosition = new Vector3(0, -240 * i, 0);
             cell.gameObject.SetActive(true);
             cell.init(this, datas[i], i);
             cell.DataObject = datas[i];

@@ -24,6 +24,7 @@ public class BoardTests
         Engine.Frame(1 / 30f);
         Image bar = Get<Image>("Canvas/slider");
         Transform flame = GameObject.Find("Canvas/flow").transform;
+        Image flameFrame = Get<Image>("Canvas/FX");
         float fill = 0;
         int frames = 0;
         for (; SceneManager.GetActiveScene().name == "scene_start" && frames < 600; frames++)
@@ -31,6 +32,7 @@ public class BoardTests
             Assert.True(bar.fillAmount >= fill);
             fill = bar.fillAmount;
             Assert.Equal(fill * 720, flame.rotation.eulerAngles.z, 3);
+            Assert.Equal("huaban_000" + Math.Clamp((int)Math.Round(fill * 117 - 1) + 1, 1, 99), flameFrame.sprite.name);
             Engine.Frame(1 / 30f);
         }
         Assert.Equal(1f, fill);

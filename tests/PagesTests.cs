@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using LitJson;
@@ -35,6 +34,7 @@ public class PagesTests
         save.ChengJiu["buyCount"] = 3;
         play.Write(save);
         play.Start();
+        Assert.DoesNotContain("Error", play.Log.ToString());
         Assert.Equal(4, Animal(0).number);
         Assert.True(Animal(0).gameObject.activeSelf);
         Assert.False(BoxOn(1).activeSelf || Animal(1).gameObject.activeSelf || Animal(2).gameObject.activeSelf);
@@ -69,7 +69,9 @@ public class PagesTests
         play.Board(1000, 7, 1, 1, 1, 1, 1);
         play.Do("click Canvas/Panel/Buttom/StoreButton");
         Transform cells = Find("StorePage/Scroll/Content");
+        Assert.Equal(Enumerable.Range(0, 30).Select(i => -240f * i), Enumerable.Range(0, 30).Select(i => cells.GetChild(i).localPosition.y));
         Assert.True(cells.GetChild(1).Find("Button").gameObject.activeSelf);
+        Assert.Equal("Btn", cells.GetChild(1).Find("Button").GetComponent<Image>().sprite.name);
         Assert.False(cells.GetChild(2).Find("Button").gameObject.activeSelf);
         play.Do(Buy);
         Assert.True(Game.Instence.NotSpace.activeSelf);
@@ -82,6 +84,7 @@ public class PagesTests
         Assert.Equal(50, Data.goldNum);
         Assert.Equal("113", Txt("StorePage/Scroll/Content/Cell(Clone)/Button/Price"));
         Assert.False(Get<Button>(P + "StorePage/Scroll/Content/Cell(Clone)/Button").enabled);
+        Assert.Equal("HBtn", Get<Image>(P + "StorePage/Scroll/Content/Cell(Clone)/Button").sprite.name);
     }
 
     [Fact]
@@ -109,7 +112,7 @@ public class PagesTests
         play.Board(0, 1, 1);
         play.Do("click Canvas/Panel/Buttom/SetButton", "toggle Canvas/Panel/SetPanel/Music",
             "toggle Canvas/Panel/SetPanel/Sound", "toggle Canvas/Panel/SetPanel/Language", "wait 0.3");
-        Assert.Equal(0, Get<AudioSource>("Canvas/SoundCtrl/Music").volume);
+        Assert.Contains("Music (0, 0) clip=bgm playing volume=0.00", play.Do("show Canvas/SoundCtrl"));
         Assert.Equal("设置", Txt("SetPanel/SetTitle"));
         play.Merge(0, 1);
         Assert.Equal("兔子", Txt("showPage/Name"));
@@ -134,6 +137,8 @@ public class PagesTests
         Assert.Equal(6, rows.childCount);
         Assert.Equal(1, fill(0));
         Assert.Equal(1 / 3f, fill(1), 3);
+        Func<int, string, string> sprite = (i, part) => rows.GetChild(i).Find(part).GetComponent<Image>().sprite.name;
+        Assert.Equal(new[] { "1", "yes", "huise" }, new[] { sprite(0, "Trophy"), sprite(0, "Button"), sprite(1, "Button") });
         play.Do("click Canvas/Panel/ChengJiuPage/Scroll/Content/Cell(Clone)/Button");
         Assert.Equal("500", Txt("Top/GoldCountText"));
         Assert.Equal("Box Dropper II", Txt("ChengJiuPage/Scroll/Content/Cell(Clone)/Name"));
@@ -151,6 +156,7 @@ public class PagesTests
         PhotoPageCtrl photo = Get<PhotoPageCtrl>(P + "PhotoPage");
         Assert.Same(Art("Animal/squirrel"), photo.Images[2].sprite);
         Assert.Same(Art("jianying/duck"), photo.Images[3].sprite);
+        Assert.Matches("sprite=TexTure/Animal/squirrel\n.*\n.*\n.*sprite=TexTure/jianying/duck\n", play.Do("show Canvas/Panel/PhotoPage/Scroll/Content/Page1"));
         play.Do("drag Canvas/Panel/PhotoPage/Scroll -300,0", "wait 0.2");
         Assert.Equal(-1080, photo.content.localPosition.x);
         Assert.True(photo.toggles[1].isOn);
@@ -218,19 +224,18 @@ public class PagesTests
     [Fact]
     public void ScrollListsGiveACellPerItem()
     {
-        using Play play = new Play();
-        ScrollLoopController demo = List(() => new GameObject("Cell", typeof(ScrollCell)));
-        typeof(DemoController).GetField("scroll", BindingFlags.NonPublic | BindingFlags.Instance)
-            .SetValue(demo.gameObject.AddComponent<DemoController>(), demo);
-        Engine.Frame(Host.FrameTime);
-        Transform cells = demo.content;
+        using Play play = new Play(start: false);
+        play.Start("demo");
+        Transform cells = GameObject.Find("Canvas/Scroll/Content").transform;
         Assert.Equal(100, cells.childCount);
         Assert.Equal(99, cells.GetChild(99).GetComponent<ScrollCell>().DataObject);
-        demo.initWithData(new[] { 5, 6 });
+        Assert.Equal(new Vector3(0, -240 * 99, 0), cells.GetChild(99).localPosition);
+        cells.parent.GetComponent<ScrollLoopController>().initWithData(new[] { 5, 6 });
         Assert.Equal(100, cells.childCount);
         Assert.Equal(6, cells.GetChild(1).GetComponent<ScrollCell>().DataObject);
         Assert.False(cells.GetChild(2).gameObject.activeSelf);
 
+        play.Start();
         ScrollLoopController album = List(() =>
         {
             SingPhon cell = new GameObject("Cell").AddComponent<SingPhon>();

@@ -16,6 +16,9 @@ public class Play : IDisposable
 {
     public readonly string Prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
     public readonly StringWriter Screen = new StringWriter();
+    /// <summary>What the game logged.</summary>
+    public readonly StringWriter Log = new StringWriter();
+    private readonly TextWriter console = Console.Error;
     public readonly Host Host;
 
     public Play(bool start = true)
@@ -23,6 +26,7 @@ public class Play : IDisposable
         Environment.SetEnvironmentVariable("PLAYERPREFS", Prefs);
         Environment.SetEnvironmentVariable("NTP_SERVER", null);
         Host = new Host(Screen);
+        Console.SetError(Log);
         if (start)
         {
             Start();
@@ -52,7 +56,7 @@ public class Play : IDisposable
     /// <summary>
     /// Starts the game as a new run of the program: the same save, everything else anew.
     /// </summary>
-    public void Start()
+    public void Start(string scene = "scene_start")
     {
         Engine.Reset();
         foreach ((FieldInfo field, object value) in statics)
@@ -60,7 +64,7 @@ public class Play : IDisposable
             // The tables start empty in every run.
             field.SetValue(null, value is System.Collections.ICollection ? Activator.CreateInstance(field.FieldType) : value);
         }
-        Host.Start();
+        Host.Start(scene);
     }
 
     /// <summary>
@@ -146,6 +150,7 @@ public class Play : IDisposable
     public void Dispose()
     {
         Engine.Reset();
+        Console.SetError(console);
         File.Delete(Prefs);
     }
 }

@@ -9,7 +9,11 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public class Sprite : Object { }
+    public class Sprite : Object
+    {
+        /// <summary>Not Unity's: the path under Resources it was loaded from, for the host to print.</summary>
+        public string path { get; internal set; }
+    }
 
     public class TextAsset : Object
     {
@@ -39,6 +43,7 @@ namespace UnityEngine
     {
         internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
         static Dictionary<string, string[]> files;
+        static readonly string root = Path.Combine(AppContext.BaseDirectory, "Resources");
         internal static string Key(string path) => path.Replace('\\', '/').ToLowerInvariant();
 
         public static Object Load(string path) => Load(path, typeof(Object));
@@ -50,7 +55,6 @@ namespace UnityEngine
                 return cache.TryGetValue(k, out var p) ? p : cache[k] = Engine.Asset(build);
             if (files is null)
             {
-                string root = Path.Combine(AppContext.BaseDirectory, "Resources");
                 files = !Directory.Exists(root) ? new Dictionary<string, string[]>() : Directory
                     .GetFiles(root, "*", SearchOption.AllDirectories)
                     .GroupBy(f => Key(Path.ChangeExtension(Path.GetRelativePath(root, f), null)))
@@ -71,7 +75,7 @@ namespace UnityEngine
             switch (Path.GetExtension(f).ToLowerInvariant())
             {
                 case ".json": return new TextAsset(File.ReadAllText(f)) { name = n };
-                case ".png": return new Sprite { name = n };
+                case ".png": return new Sprite { name = n, path = Path.ChangeExtension(Path.GetRelativePath(root, f), null).Replace('\\', '/') };
                 case ".wav": return new AudioClip { name = n, length = WavLength(File.ReadAllBytes(f)) };
                 default: return null;
             }
