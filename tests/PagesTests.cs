@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -267,18 +266,9 @@ public class PagesTests
     {
         Environment.SetEnvironmentVariable("NTP_SERVER", "127.0.0.1:" + port);
         play.Start();
-        TextWriter err = Console.Error;
-        StringWriter log = new StringWriter();
-        Console.SetError(log);
-        try
-        {
-            Assert.InRange((NTPTool.SysTime - DateTime.Now).Duration(), TimeSpan.Zero, TimeSpan.FromSeconds(3));
-        }
-        finally
-        {
-            Console.SetError(err);
-        }
-        return log.ToString();
+        play.Log.GetStringBuilder().Clear();
+        Assert.InRange((NTPTool.SysTime - DateTime.Now).Duration(), TimeSpan.Zero, TimeSpan.FromSeconds(3));
+        return play.Log.ToString();
     }
 
     [Fact]

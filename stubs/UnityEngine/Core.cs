@@ -271,7 +271,7 @@ namespace UnityEngine
             foreach (var u in ups.ToArray())
             {
                 bool keep;
-                try { keep = u(deltaTime); } catch (Exception x) { Fail(x); keep = false; }
+                try { keep = u(deltaTime); } catch (Exception x) { Debug.LogException(x); keep = false; }
                 if (!keep) ups.Remove(u);
             }
             while (doomed.Count > 0)
@@ -312,13 +312,11 @@ namespace UnityEngine
             foreach (var r in roots.ToArray()) if (!r.ddol) Kill(r);
             scene = op.scene;
             building = true;
-            try { scenes[op.scene](); } catch (Exception x) { Fail(x); } finally { building = false; }
+            try { scenes[op.scene](); } catch (Exception x) { Debug.LogException(x); } finally { building = false; }
             foreach (var r in roots.ToArray()) Wake(r);
             op.progress = 1;
             op.isDone = true;
         }
-
-        internal static void Fail(Exception x) => Debug.LogException(x);
 
         internal static MethodInfo Find(Type t, string n, int argc)
         {
@@ -333,7 +331,7 @@ namespace UnityEngine
         {
             var m = Find(b.GetType(), n, args.Length);
             if (m is null) return false;
-            try { m.Invoke(b, BindingFlags.DoNotWrapExceptions, null, args, null); } catch (Exception x) { Fail(x); }
+            try { m.Invoke(b, BindingFlags.DoNotWrapExceptions, null, args, null); } catch (Exception x) { Debug.LogException(x); }
             return true;
         }
 
@@ -425,7 +423,7 @@ namespace UnityEngine
                     return;
                 }
             }
-            catch (Exception x) { Fail(x); }
+            catch (Exception x) { Debug.LogException(x); }
             c.done = true;
         }
 

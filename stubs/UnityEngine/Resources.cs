@@ -45,6 +45,8 @@ namespace UnityEngine
         static Dictionary<string, string[]> files;
         static readonly string root = Path.Combine(AppContext.BaseDirectory, "Resources");
         internal static string Key(string path) => path.Replace('\\', '/').ToLowerInvariant();
+        /// <summary>A file's path under Resources, without its extension.</summary>
+        static string Under(string file) => Path.ChangeExtension(Path.GetRelativePath(root, file), null).Replace('\\', '/');
 
         public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
@@ -57,7 +59,7 @@ namespace UnityEngine
             {
                 files = !Directory.Exists(root) ? new Dictionary<string, string[]>() : Directory
                     .GetFiles(root, "*", SearchOption.AllDirectories)
-                    .GroupBy(f => Key(Path.ChangeExtension(Path.GetRelativePath(root, f), null)))
+                    .GroupBy(f => Key(Under(f)))
                     .ToDictionary(g => g.Key, g => g.ToArray());
             }
             if (!files.TryGetValue(k, out var fs)) return null;
@@ -75,7 +77,7 @@ namespace UnityEngine
             switch (Path.GetExtension(f).ToLowerInvariant())
             {
                 case ".json": return new TextAsset(File.ReadAllText(f)) { name = n };
-                case ".png": return new Sprite { name = n, path = Path.ChangeExtension(Path.GetRelativePath(root, f), null).Replace('\\', '/') };
+                case ".png": return new Sprite { name = n, path = Under(f) };
                 case ".wav": return new AudioClip { name = n, length = WavLength(File.ReadAllBytes(f)) };
                 default: return null;
             }

@@ -24,7 +24,7 @@ namespace UnityEngine.Events
         internal void Fire(Action<Delegate> call)
         {
             foreach (var d in calls.ToArray())
-                try { call(d); } catch (Exception x) { Engine.Fail(x); }
+                try { call(d); } catch (Exception x) { Debug.LogException(x); }
         }
     }
 
