@@ -8,7 +8,7 @@ public class CatDataModel
 {
     public int speed;//每秒产金
     public DateTime time;//存档时间
-    public int Gold;
+    public long Gold;
     public int Exper;
     public int Level;
     public int endLevel;//最高动物等级

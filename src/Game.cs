@@ -104,8 +104,8 @@ public class Game : MonoBehaviour
     {
         string saveData = PlayerPrefabTool.GetString(key, string.Empty);
 
-        // A blank save is replaced and Start runs again; as HasKey still holds, InitGame is
-        // entered again and returns here once more.
+        // A blank or unreadable save is deleted (SetString deletes a key given an empty value), so
+        // Start runs again as a first run.
         if (saveData == string.Empty)
         {
             PlayerPrefabTool.SetString(key, string.Empty);
@@ -486,6 +486,7 @@ public class Game : MonoBehaviour
                         lastCat.SetParent(nextPoint);
                         NextCatBox.SetParent(lastPont);
                         nextCatItem.SetParent(lastPont);
+                        lastCat.DOLocalMove(Vector3.zero, 0.2f);
                         Transform ggg = NextCatBox.transform;
                         NextCatBox.transform.DOLocalMove(new Vector3(0, 100f, 0), 0.2f).OnComplete(() =>
                         {
@@ -763,7 +764,7 @@ public class Game : MonoBehaviour
         CatDataModel _CM = new CatDataModel();
         _CM.speed = (int)GetGoldSpeed();
         _CM.time = NTPTool.SysTime;
-        _CM.Gold = (int)Data.goldNum;
+        _CM.Gold = (long)Data.goldNum;
         _CM.Exper = (int)Data.experience;
         _CM.Level = Data.level;
         _CM.catDic = new Dictionary<string, int>();

@@ -44,8 +44,8 @@ public class OnMouse : MonoBehaviour,IEndDragHandler,IBeginDragHandler
             if (x< 0)
             {
                 Debug.Log("+++++++++++++++++++");
-                // count stays within 0 to 5. A value with no matching toggle just re-snaps.
-                if(count<5)
+                // count stays within 0 to 4, one for each page.
+                if(count<4)
                 {
                     count++;
                 }

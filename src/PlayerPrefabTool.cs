@@ -81,9 +81,10 @@ public class PlayerPrefabTool
     {
         CheckKey();
 
-        // The number becomes text by concatenation and is read back with Single.Parse. Both use
-        // the current culture.
-        PlayerPrefs.SetString(key, value + "_" + MD5Encode(value + PRIVATE_KEY));
+        // The number is written and read back (Single.Parse) in the invariant culture, so a save
+        // reads the same under any locale.
+        string text = value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        PlayerPrefs.SetString(key, text + "_" + MD5Encode(text + PRIVATE_KEY));
         PlayerPrefs.Save();
     }
     /// <summary>
@@ -119,7 +120,7 @@ public class PlayerPrefabTool
         string str;
         if (GetSavedData(key, out str))
         {
-            return System.Single.Parse(str);
+            return System.Single.Parse(str, System.Globalization.CultureInfo.InvariantCulture);
         }
         else
         {

@@ -87,9 +87,8 @@ public class SetCtrl : MonoBehaviour
             Debug.Log("textID"+p.ID + "|" + Data.dataDic.ContainsKey(p.ID)+ Data.dataDic.Count);
             if(Data.dataDic.ContainsKey(p.ID))
             {
-                // Existence is checked by p.ID but the lookup uses the object name, so the two
-                // must match. A missing key leaves the text empty.
-                contText = toggol3.isOn ? Data.dataDic[p.transform.name]["Chinese"].ToString() : Data.dataDic[p.transform.name]["English"].ToString();
+                // A missing key leaves the text empty.
+                contText = toggol3.isOn ? Data.dataDic[p.ID]["Chinese"].ToString() : Data.dataDic[p.ID]["English"].ToString();
             }
             else
             {

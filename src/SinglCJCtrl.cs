@@ -24,7 +24,7 @@ public class SinglCJCtrl : ScrollCell
     void Start()
     {
         Btn.onClick.AddListener(OnClickBtn);
-        set = GameObject.Find("Canvas/Panel/SetPanel").GetComponent<SetCtrl>();
+        set = SetCtrl.Instance;
     }
 
     // Update is called once per frame

@@ -28,12 +28,12 @@ public class StartScene : MonoBehaviour {
     /// </summary>
     private void InitList()
     {
-        spritePath = "TexTure/startScene/huaban/huaban_000";
-        // Loads frames 1 to 99, giving 99 entries. A frame that cannot be loaded is stored as
-        // null.
+        spritePath = "TexTure/startScene/huaban/huaban_";
+        // Loads frames 1 to 99 (huaban_0001 to huaban_0099), giving 99 entries. A frame that
+        // cannot be loaded is stored as null.
         for (int i = 1; i < 100; i++)
         {
-            Sprite sp = Resources.Load(spritePath + i, typeof(Sprite)) as Sprite;
+            Sprite sp = Resources.Load(spritePath + i.ToString("D4"), typeof(Sprite)) as Sprite;
             sprites.Add(sp);
         }
     }

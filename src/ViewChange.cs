@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
@@ -88,9 +89,9 @@ public class ViewChange : MonoBehaviour {
             
             MyV3 v3 = pointMyV3Dic[key];
             Vector3 point = new Vector3();
-            point.x = float.Parse(v3.x);
-            point.y = float.Parse(v3.y);
-            point.z = float.Parse(v3.z);
+            point.x = float.Parse(v3.x, CultureInfo.InvariantCulture);
+            point.y = float.Parse(v3.y, CultureInfo.InvariantCulture);
+            point.z = float.Parse(v3.z, CultureInfo.InvariantCulture);
             // pointDic is never cleared. Keys missing from the new file keep their earlier target
             // and are applied again.
             pointDic[key] = point;

@@ -32,7 +32,7 @@ public class BoardTests
             Assert.True(bar.fillAmount >= fill);
             fill = bar.fillAmount;
             Assert.Equal(fill * 720, flame.rotation.eulerAngles.z, 3);
-            Assert.Equal("huaban_000" + Math.Clamp((int)Math.Round(fill * 117 - 1) + 1, 1, 99), flameFrame.sprite.name);
+            Assert.Equal("huaban_" + Math.Clamp((int)Math.Round(fill * 117 - 1) + 1, 1, 99).ToString("D4"), flameFrame.sprite.name);
             Engine.Frame(1 / 30f);
         }
         Assert.Equal(1f, fill);
@@ -145,6 +145,7 @@ public class BoardTests
         Assert.Equal(2, Animal(0).number);
         Assert.Equal(Vector3.zero, Animal(0).transform.localPosition);
         Assert.Equal(1, Animal(2).number);
+        Assert.Equal(Vector3.zero, Animal(2).transform.localPosition);
         play.Do("drag Canvas/Panel/mainPanel/point1/Image 0,-450");
         Assert.Equal(Vector3.zero, Animal(1).transform.localPosition);
         Assert.Equal(1, Animal(1).number);
@@ -185,6 +186,7 @@ public class BoardTests
         play.Do("wait 7");
         Assert.False(PlayerPrefs.HasKey("savedadta"));
         play.Board(0);
+        Data.goldNum = 3e9f;
         int Boxes() => JsonMapper.ToObject<CatDataModel>(PlayerPrefabTool.GetString("savedadta")).boxList.Count;
         play.Do("click Canvas/Panel/BOX");
         Assert.Equal(0, Boxes());
@@ -197,5 +199,7 @@ public class BoardTests
         Engine.Shutdown();
         Assert.Equal(3, Boxes());
         Assert.Matches(new Regex("^{.*}_[0-9a-f]{32}$"), PlayerPrefs.GetString("savedadta"));
+        play.Start();
+        Assert.Equal(3e9f, Data.goldNum);
     }
 }

@@ -131,6 +131,7 @@ public class PagesTests
         GameObject dot = Game.Instence.transform.Find("Panel/Buttom/JnTan").gameObject;
         Assert.True(dot.activeSelf);
         play.Do("click Canvas/Panel/Buttom/ChengjiuButton");
+        Assert.DoesNotContain("Exception", play.Log.ToString());
         Transform rows = Find("ChengJiuPage/Scroll/Content");
         Func<int, float> fill = i => rows.GetChild(i).Find("Progress").GetComponent<Image>().fillAmount;
         Assert.Equal(6, rows.childCount);

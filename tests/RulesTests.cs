@@ -130,9 +130,6 @@ public class RulesTests
         Assert.Equal(-1080, Swipe(-100));
         Assert.True(Get<Toggle>("Canvas/Panel/PhotoPage/Toggles/Toggle2").isOn);
         Assert.Equal(new float[] { -2160, -3240, -4320, -4320 }, new[] { Swipe(-300), Swipe(-300), Swipe(-300), Swipe(-300) });
-        // The swipe past the last page counts to 5, which has no toggle: the next right swipe
-        // only brings the count back to page 5's toggle, which is already on.
-        Assert.Equal(-4320, Swipe(300));
         Assert.Equal(-3240, Swipe(300));
     }
 
