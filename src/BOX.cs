@@ -6,25 +6,25 @@ using UnityEngine.UI;
 /// </summary>
 public class BOX : MonoBehaviour
 {
-    public static BOX Instence;
+    public static BOX Instance;
     private void Awake()
     {
-        Instence = this;
+        Instance = this;
     }
     void Start()
     {
         GetComponent<Button>().onClick.AddListener(() =>
         {
-            SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+            SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
             // IsFull is true when a tile is free.
-            if (Game.Instence.IsFull())
+            if (Game.Instance.IsFull())
             {
-                Game.Instence.CreadCat(true, 0);
-                ChengJiuCtrl.Instence.AddCountForType(AchievementType.inputBox, 1);
+                Game.Instance.CreadCat(true, 0);
+                ChengJiuCtrl.Instance.AddCountForType(AchievementType.inputBox, 1);
             }
             else
             {
-                Game.Instence.NotSpaceTrue();
+                Game.Instance.NotSpaceTrue();
             }
         });
     }

@@ -5,11 +5,11 @@ using UnityEngine;
 /// </summary>
 public class BlackCtrl : MonoBehaviour
 {
-    public static BlackCtrl INstence;
+    public static BlackCtrl Instance;
     private void Awake()
     {
-        // Set before hiding, so INstence is there while the overlay is hidden.
-        INstence = this;
+        // Set before hiding, so Instance is there while the overlay is hidden.
+        Instance = this;
         gameObject.SetActive(false);
     }
     public void SetTrue()

@@ -27,10 +27,10 @@ public class ButtomCtrl : MonoBehaviour
     /// Set in Awake so other panels, such as ChengJiuCtrl.REF, can reach the bar. If there are
     /// several instances, the last one to wake wins.
     /// </summary>
-    public static ButtomCtrl Instence;
+    public static ButtomCtrl Instance;
     private void Awake()
     {
-        Instence = this;
+        Instance = this;
     }
     // Start is called before the first frame update
     private void Start()
@@ -44,8 +44,8 @@ public class ButtomCtrl : MonoBehaviour
         doubleGlodBtn = transform.Find("DoubleGold").GetComponent<Button>();
         doubleGlodBtn.onClick.AddListener(()=> {
             doubleGlodPage.SetActive(true);
-            BlackCtrl.INstence.SetTrue();
-            SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+            BlackCtrl.Instance.SetTrue();
+            SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
         });
 
         setBtn = transform.Find("SetButton").GetComponent<Button>();
@@ -54,8 +54,8 @@ public class ButtomCtrl : MonoBehaviour
         gradeBtn = transform.Find("ChengjiuButton").GetComponent<Button>();
         gradeBtn.onClick.AddListener(()=> {
             gradePage.SetActive(true);
-            BlackCtrl.INstence.SetTrue();
-            SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+            BlackCtrl.Instance.SetTrue();
+            SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
         });
 
         // Turning the page on and straight off runs its scripts' Awake, OnEnable and OnDisable
@@ -83,15 +83,15 @@ public class ButtomCtrl : MonoBehaviour
     void OnClickPhotoBtn()
     {   
         photoPage.SetActive(true);
-        BlackCtrl.INstence.SetTrue();
-        SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+        BlackCtrl.Instance.SetTrue();
+        SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
 
     }
     void OnClickStoretBtn()
     {
       storePage.SetActive(true);
-        BlackCtrl.INstence.SetTrue();
-        SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+        BlackCtrl.Instance.SetTrue();
+        SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
     }
 
     void OnClickdoubleGlodBtn()
@@ -102,8 +102,8 @@ public class ButtomCtrl : MonoBehaviour
     void OnClicksetBtn()
     {
         setPage.gameObject.SetActive(true);
-         SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
-        BlackCtrl.INstence.SetTrue();
+         SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+        BlackCtrl.Instance.SetTrue();
 
     }
      /// <summary>

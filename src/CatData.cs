@@ -27,7 +27,7 @@ public class CatData : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragH
             yield return new WaitForSeconds(3);
             InitGoldNum();
             Data.GoldCalculate(goldNum);
-            TopCtrl.Instence.RefreshGold();
+            TopCtrl.Instance.RefreshGold();
         }
     }
     public void StopCreat()
@@ -36,8 +36,8 @@ public class CatData : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragH
     }
     public void OnBeginDrag(PointerEventData eventData)
     {
-        Game.Instence.OnPointerDown(transform);
-        Game.Instence.DetectionMessage(number, transform);
+        Game.Instance.OnPointerDown(transform);
+        Game.Instance.DetectionMessage(number, transform);
     }
     public void OnDrag(PointerEventData eventData)
     {
@@ -45,7 +45,7 @@ public class CatData : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragH
     }
     public void OnEndDrag(PointerEventData eventData)
     {
-        Game.Instence.RecoverColor();
-        Game.Instence.OnPointerUp(transform, transform.parent, Input.mousePosition);
+        Game.Instance.RecoverColor();
+        Game.Instance.OnPointerUp(transform, transform.parent, Input.mousePosition);
     }
 }

@@ -31,11 +31,11 @@ public class ChengJiuCtrl : MonoBehaviour
     public static int fuseAnimalCountIndex = 1;
     public static int animalLevelIndex = 1;
 
-    public static ChengJiuCtrl Instence;
+    public static ChengJiuCtrl Instance;
     public List<JsonData> allCJData=new List<JsonData>();
     private void Awake()
     {
-        Instence = this;
+        Instance = this;
     }
     // Start is called before the first frame update
     void Start()
@@ -43,8 +43,8 @@ public class ChengJiuCtrl : MonoBehaviour
        
         ReturnBtn.onClick.AddListener(()=> {
             gameObject.SetActive(false);
-              BlackCtrl.INstence.SetFalse();
-            SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+              BlackCtrl.Instance.SetFalse();
+            SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
         });
     }
     /// <summary>
@@ -60,17 +60,17 @@ public class ChengJiuCtrl : MonoBehaviour
             // on anything else.
             int type = int.Parse(p["type"].ToString());
 
-            var countData = Instence.GetCountForType((AchievementType)type);
+            var countData = Instance.GetCountForType((AchievementType)type);
             var condition = int.Parse(p["num"].ToString());
             if(countData>=condition)
             {
                 Debug.Log(countData+"+"+condition);
-                ButtomCtrl.Instence.RefJIntanTrue();
+                ButtomCtrl.Instance.RefJIntanTrue();
                 return;
             }
             
         }
-        ButtomCtrl.Instence.RefJIntanFale();
+        ButtomCtrl.Instance.RefJIntanFale();
     }
     private void OnEnable()
     {

@@ -69,7 +69,7 @@ public class DemoCell : ScrollCell
             text.text = SetCtrl.Instance.toggol3.isOn ? data["name"].ToString() : data["local_name"].ToString();
             imgText.text = string.Empty;
 
-            img.sprite = Game.Instence.GetAnimalSpr(int.Parse(data["animal_level"].ToString()));
+            img.sprite = Game.Instance.GetAnimalSpr(int.Parse(data["animal_level"].ToString()));
 
             id = data["id"].ToString();
             string priceStr = Data.GetAnimalPrice(id);
@@ -110,20 +110,20 @@ public class DemoCell : ScrollCell
     {
 
 
-        SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+        SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
         // A false result means there is no room, so nothing is bought or charged.
-        bool isHave=Game.Instence.IsFull();
+        bool isHave=Game.Instance.IsFull();
         if(!isHave)
         {
-            Game.Instence.NotSpaceTrue();
+            Game.Instance.NotSpaceTrue();
             Debug.Log("空间不足");
             return;
         }
         Debug.Log(level+":buyLevel");
-        Game.Instence.CreadCat(level,false);
+        Game.Instance.CreadCat(level,false);
         // Gold is deducted after the animal is created.
         Data.goldNum -= goldCount;
-        ChengJiuCtrl.Instence.AddCountForType(AchievementType.buyCount, 1);
+        ChengJiuCtrl.Instance.AddCountForType(AchievementType.buyCount, 1);
         // Each purchase raises the price by 13%, truncated when saved. Example: 1000 becomes 1130,
         // then 1276.
         goldCount *= 1.13f;

@@ -20,8 +20,8 @@ public class DoubleGlodCtrl : MonoBehaviour
     {
         returnBtn.onClick.AddListener(()=> {
             gameObject.SetActive(false);
-            BlackCtrl.INstence.SetFalse();
-            SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+            BlackCtrl.Instance.SetFalse();
+            SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
         });
         doubleBtn.onClick.AddListener(OnClickDoubleBtn);
         conText = transform.Find("Image/doubleCont").GetComponent<Text>();
@@ -41,14 +41,14 @@ public class DoubleGlodCtrl : MonoBehaviour
         {
             conText.text = SetCtrl.Instance.toggol3.isOn ? "加速成功" : "Succeed";
             doubleBtn.transform.Find("doubleBtn").GetComponent<Text>().text = SetCtrl.Instance.toggol3.isOn?"关闭": "Close";
-            Game.Instence.InitAllGlod(2);
-            SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+            Game.Instance.InitAllGlod(2);
+            SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
         }
         else if (index ==2)
         {
             gameObject.SetActive(false);
-            BlackCtrl.INstence.SetFalse();
-            SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+            BlackCtrl.Instance.SetFalse();
+            SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
         }
     }
     /// <summary>

@@ -9,6 +9,6 @@ public class DrawLine : MonoBehaviour
     public void StartMove(Transform trans)
     {
         transform.position = trans.position;
-        transform.DOMove(TopCtrl.Instence.transform.position, 0.5f).OnComplete(() => gameObject.SetActive(false));
+        transform.DOMove(TopCtrl.Instance.transform.position, 0.5f).OnComplete(() => gameObject.SetActive(false));
     }
 }

@@ -26,7 +26,7 @@ public class Game : MonoBehaviour
     /// <summary>
     /// Set in Awake; other components reach the board through this static.
     /// </summary>
-    public static Game Instence;
+    public static Game Instance;
 
     /// <summary>
     /// Grid points in use; only these are spawned into, merged on, scanned and saved. Each is
@@ -69,7 +69,7 @@ public class Game : MonoBehaviour
 
     private void Awake()
     {
-        Instence = this;
+        Instance = this;
         Input.multiTouchEnabled = false;
         // Tags every tile "point" + child index; restore and grid growth look tiles up by these
         // tags, so the child order of mainPanel must stay fixed.
@@ -89,9 +89,9 @@ public class Game : MonoBehaviour
         }
         else
         {
-            ViewChange.Instence.InitView(1);
+            ViewChange.Instance.InitView(1);
             NewPage.SetActive(true);
-            OnTheFirstTry.Instence.InitPanel();
+            OnTheFirstTry.Instance.InitPanel();
         }
 
         // Autosave runs on both paths; OnQuitGame itself skips saving while NewPage is active.
@@ -120,7 +120,7 @@ public class Game : MonoBehaviour
         GetGload(_CM.time, _CM.speed);
         Data.experience = _CM.Exper;
         Data.level = _CM.Level;
-        ViewChange.Instence.InitView(Data.level);
+        ViewChange.Instance.InitView(Data.level);
         Data.endLevel = _CM.endLevel;
 
 
@@ -221,11 +221,11 @@ public class Game : MonoBehaviour
         BackPage.SetActive(true);
         BackPage.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
         BackPage.transform.DOScale(Vector3.one, 0.5f);
-        BlackCtrl.INstence.SetTrue();
+        BlackCtrl.Instance.SetTrue();
         // Gold is added at once; btn1 adds the same amount a second time.
         gloadCount = speed * us;
         Data.goldNum += gloadCount;
-        TopCtrl.Instence.RefreshGold();
+        TopCtrl.Instance.RefreshGold();
         BackPage.transform.Find("GlodText").GetComponent<Text>().text = NumManage.IntToStr(gloadCount);
         Button btn1 = BackPage.transform.Find("Image/Button").GetComponent<Button>();
         Button btn2 = BackPage.transform.Find("Image/Button (1)").GetComponent<Button>();
@@ -235,18 +235,18 @@ public class Game : MonoBehaviour
             delegate
             {
                 BackPage.SetActive(false);
-                BlackCtrl.INstence.SetFalse();
-                SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+                BlackCtrl.Instance.SetFalse();
+                SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
             }
             );
         btn1.onClick.AddListener(
             delegate
             {
                 Data.goldNum += gloadCount;
-                TopCtrl.Instence.RefreshGold();
+                TopCtrl.Instance.RefreshGold();
                 BackPage.SetActive(false);
-                BlackCtrl.INstence.SetFalse();
-                SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+                BlackCtrl.Instance.SetFalse();
+                SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
             }
            );
     }
@@ -257,7 +257,7 @@ public class Game : MonoBehaviour
         if (id == "Back")
         {
             Data.goldNum += gloadCount;
-            TopCtrl.Instence.RefreshGold();
+            TopCtrl.Instance.RefreshGold();
             BackPage.SetActive(false);
             GetGloadPage.SetActive(true);
             GetGloadPage.transform.Find("Text").GetComponent<Text>().text = NumManage.IntToStr(gloadCount * 2);
@@ -265,7 +265,7 @@ public class Game : MonoBehaviour
             btn.onClick.AddListener(
                  delegate
                  {
-                     BlackCtrl.INstence.SetFalse();
+                     BlackCtrl.Instance.SetFalse();
                      GetGloadPage.SetActive(false);
                  }
                 );
@@ -358,7 +358,7 @@ public class Game : MonoBehaviour
             }
         });
 
-        SoundCtrl.Instence.PlayerAudio("1", "getBox");
+        SoundCtrl.Instance.PlayerAudio("1", "getBox");
         return rN;
     }
     /// <summary>
@@ -392,9 +392,9 @@ public class Game : MonoBehaviour
                 isFull = true;
             }
         }
-        if (BOX.Instence != null)
+        if (BOX.Instance != null)
         {
-            BOX.Instence.UIChange(isFull);
+            BOX.Instance.UIChange(isFull);
         }
         return isFull;
     }
@@ -441,14 +441,14 @@ public class Game : MonoBehaviour
                     NextCat.DOScale(Vector3.one, 0.2f);
 
 
-                    ChengJiuCtrl.Instence.AddCountForType(AchievementType.fuseAnimalCount, 1);
+                    ChengJiuCtrl.Instance.AddCountForType(AchievementType.fuseAnimalCount, 1);
                     // Must run after the level increment so a new best level is detected.
                     IsNew(catData.number);
                     IsFull();
 
                     GameObject FX = GetFX();
                     FX.GetComponent<FXCtrl>().StartTx("succeedList", NextCat.position);
-                    SoundCtrl.Instence.PlayerAudio("1", "GetItem");
+                    SoundCtrl.Instance.PlayerAudio("1", "GetItem");
                     break;
                 }
                 else
@@ -624,7 +624,7 @@ public class Game : MonoBehaviour
     {
         int _ex = Data.GetExperForLevel(level);
         Data.ExperCalculate(_ex);
-        TopCtrl.Instence.RefreshExper();
+        TopCtrl.Instance.RefreshExper();
     }
     /// <summary>
     /// 如果是新动物给予显示提示
@@ -640,10 +640,10 @@ public class Game : MonoBehaviour
 
             if (NewPage.activeSelf && OnTheFirstTry.IsOn)
             {
-                OnTheFirstTry.Instence.IfOpenBox();
+                OnTheFirstTry.Instance.IfOpenBox();
             }
-            ChengJiuCtrl.Instence.AddCountForType(AchievementType.animalLevel, 1);
-            ButtomCtrl.Instence.InitBtns();
+            ChengJiuCtrl.Instance.AddCountForType(AchievementType.animalLevel, 1);
+            ButtomCtrl.Instance.InitBtns();
         }
     }
 
@@ -746,7 +746,7 @@ public class Game : MonoBehaviour
         while (isZidong == true)
         {
             yield return new WaitForSeconds(6);
-            ChengJiuCtrl.Instence.REF();
+            ChengJiuCtrl.Instance.REF();
             OnQuitGame();
         }
     }
@@ -807,7 +807,7 @@ public class Game : MonoBehaviour
             _CM.pointList.Add(points[i].tag);
         }
         _CM.IdAndPrice = _Idmm;
-        _CM.ChengJiu = ChengJiuCtrl.Instence.ClearData();
+        _CM.ChengJiu = ChengJiuCtrl.Instance.ClearData();
         string str = JsonMapper.ToJson(_CM);
         PlayerPrefabTool.SetString(key, str);
     }
@@ -846,12 +846,12 @@ public class Game : MonoBehaviour
     public void NotSpaceTrue()
     {
         NotSpace.SetActive(true);
-        BlackCtrl.INstence.SetTrue();
+        BlackCtrl.Instance.SetTrue();
     }
     public GameObject GiftPageTrue()
     {
         GiftBoxPage.SetActive(true);
-        BlackCtrl.INstence.SetTrue();
+        BlackCtrl.Instance.SetTrue();
         return GiftBoxPage;
     }
     public void StartLine(Transform trans)
@@ -876,7 +876,7 @@ public class Game : MonoBehaviour
 
     public void ShowNewSpace()
     {
-        BlackCtrl.INstence.SetTrue();
+        BlackCtrl.Instance.SetTrue();
         newSpace.SetActive(true);
         newSpace.transform.DOScale(Vector3.one, 0.6f);
     }

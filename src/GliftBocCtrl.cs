@@ -36,7 +36,7 @@ public class GliftBocCtrl : MonoBehaviour
         animalName.text = SetCtrl.Instance.toggol3.isOn ? "正在转出奖励..." : "In the draw...";
         CloseBtn.gameObject.SetActive(false);
         FXImage.gameObject.SetActive(false);
-        SoundCtrl.Instence.PlayerAudio("1", "coujiang");
+        SoundCtrl.Instance.PlayerAudio("1", "coujiang");
         StartCoroutine("Animation");
     }
     IEnumerator Animation()
@@ -51,7 +51,7 @@ public class GliftBocCtrl : MonoBehaviour
             }
         }
         animalName.text = Data.GetNameForLevel(num);
-        animalImage.sprite = Game.Instence.GetAnimalSpr(num);
+        animalImage.sprite = Game.Instance.GetAnimalSpr(num);
         // The button appears only after the draw ends, so nothing can be upgraded or closed
         // mid-draw.
         CloseBtn.gameObject.SetActive(true);
@@ -72,14 +72,14 @@ public class GliftBocCtrl : MonoBehaviour
     }
     private void OnClickBtn()
     {
-        SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+        SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
         // isOn true means the single upgrade is unused; the first press raises num by one, the
         // next press closes.
         if (isOn)
         {
             num++;
             animalName.text = Data.GetNameForLevel(num);
-            animalImage.sprite = Game.Instence.GetAnimalSpr(num);
+            animalImage.sprite = Game.Instance.GetAnimalSpr(num);
             IsOn.SetActive(true);
             IsOn.GetComponent<AdaptiveText>().text = SetCtrl.Instance.toggol3.isOn ? "升级成功" : "Has been upgraded!";
             CloseBtn.transform.Find("gliftboxBtn").GetComponent<Text>().text = SetCtrl.Instance.toggol3.isOn ? "关闭" : "Close";
@@ -90,9 +90,9 @@ public class GliftBocCtrl : MonoBehaviour
     }
     private void OnClose()
     {
-        SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+        SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
         gameObject.SetActive(false);
-        BlackCtrl.INstence.SetFalse();
+        BlackCtrl.Instance.SetFalse();
         Debug.Log(Box.name);
         // Box must come from InitUI; num includes the upgrade if taken.
         Box.GetComponent<MaskCtrl>().OnClickBtn_2(num);

@@ -25,7 +25,7 @@ public class GoldSpeed : MonoBehaviour {
         while (on_off)
         {
             yield return new WaitForSeconds(1);
-            float count = Game.Instence.GetGoldSpeed();
+            float count = Game.Instance.GetGoldSpeed();
             text.text = NumManage.IntToStr(count);
             yield return new WaitForSeconds(5);
         }

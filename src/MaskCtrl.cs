@@ -17,7 +17,7 @@ public class MaskCtrl : MonoBehaviour
     {
         if (type == "rewards")
         {
-            GliftBocCtrl g = Game.Instence.GiftPageTrue().GetComponent<GliftBocCtrl>();
+            GliftBocCtrl g = Game.Instance.GiftPageTrue().GetComponent<GliftBocCtrl>();
             g.num = num;
             g.InitUI(transform);
         }
@@ -42,10 +42,10 @@ public class MaskCtrl : MonoBehaviour
     {
         gameObject.SetActive(false);
         Transform cat = transform.parent.GetChild(1);
-        cat.GetComponent<Image>().sprite = Game.Instence.GetAnimalSpr(cat.GetComponent<CatData>().number);
+        cat.GetComponent<Image>().sprite = Game.Instance.GetAnimalSpr(cat.GetComponent<CatData>().number);
         cat.gameObject.SetActive(true);
-        ChengJiuCtrl.Instence.AddCountForType(AchievementType.openBoxCoun, 1);
-        Game.Instence.GetFX().GetComponent<FXCtrl>().StartTx("boxList", transform.position);
-        SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+        ChengJiuCtrl.Instance.AddCountForType(AchievementType.openBoxCoun, 1);
+        Game.Instance.GetFX().GetComponent<FXCtrl>().StartTx("boxList", transform.position);
+        SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
     }
 }

@@ -5,17 +5,17 @@ using UnityEngine;
 /// </summary>
 public class OnTheFirstTry : MonoBehaviour
 {
-    public static OnTheFirstTry Instence;
+    public static OnTheFirstTry Instance;
     public static bool IsOn;
     private void Awake()
     {
-        Instence = this;
+        Instance = this;
     }
     public void InitPanel()
     {
         IsOn = true;
-        Game.Instence.CreadCat(false, 0);
-        Game.Instence.CreadCat(false, 0);
+        Game.Instance.CreadCat(false, 0);
+        Game.Instance.CreadCat(false, 0);
     }
     /// <summary>
     /// 引导的第一次合成完成; hiding NewPage lets saving start.

@@ -23,8 +23,8 @@ public class PhotoPageCtrl : MonoBehaviour
     {
         Close.onClick.AddListener(()=> {
             gameObject.SetActive(false);
-            BlackCtrl.INstence.SetFalse();
-            SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+            BlackCtrl.Instance.SetFalse();
+            SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
         });
     }
     /// <summary>
@@ -59,7 +59,7 @@ public class PhotoPageCtrl : MonoBehaviour
             }
             GameObject node = Instantiate(prefab, father);
             node.transform.Find("Text").GetComponent<Text>().text = i.ToString();
-            node.transform.Find("Image").GetComponent<Image>().sprite = Game.Instence.GetAnimalSpr(i);
+            node.transform.Find("Image").GetComponent<Image>().sprite = Game.Instance.GetAnimalSpr(i);
         }
     }
     /// <summary>

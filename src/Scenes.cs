@@ -337,7 +337,7 @@ public static class Scenes
         Btn("Button", page.transform, 0, -200).onClick.AddListener(() =>
         {
             page.SetActive(false);
-            BlackCtrl.INstence.SetFalse();
+            BlackCtrl.Instance.SetFalse();
         });
         return page;
     }

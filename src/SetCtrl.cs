@@ -34,8 +34,8 @@ public class SetCtrl : MonoBehaviour
     {
         close.onClick.AddListener(()=> {
             gameObject.SetActive(false);
-            BlackCtrl.INstence.SetFalse();
-            SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+            BlackCtrl.Instance.SetFalse();
+            SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
         });
         toggol1.onValueChanged.AddListener((bool value) => { 
             AudioCtrl();
@@ -76,7 +76,7 @@ public class SetCtrl : MonoBehaviour
 
     void Toggol2()
     {
-        SoundCtrl.Instence.ON_OFF = toggol2.isOn;
+        SoundCtrl.Instance.ON_OFF = toggol2.isOn;
     }
     public void Toggol3()
     {

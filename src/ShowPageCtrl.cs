@@ -14,12 +14,12 @@ public class ShowPageCtrl : MonoBehaviour
         closeBtn.onClick.AddListener(() =>
         {
             gameObject.SetActive(false);
-            SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+            SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
         });
     }
     public void OnShow(int num)
     {
-        image.sprite = Game.Instence.GetAnimalSpr(num);
+        image.sprite = Game.Instance.GetAnimalSpr(num);
         nameText.text = Data.GetNameForLevel(num);
     }
 }

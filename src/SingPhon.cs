@@ -22,11 +22,11 @@ public class SingPhon : ScrollCell
     {
         JsonData p = (JsonData)DataObject;
         level = int.Parse(p["animal_level"].ToString());
-        image.sprite = Game.Instence.GetAnimalSpr(level);
+        image.sprite = Game.Instance.GetAnimalSpr(level);
         text.text = level.ToString();
         if (level > Data.endLevel)
         {
-            image.sprite = Game.Instence.GetAnimalJY(level);
+            image.sprite = Game.Instance.GetAnimalJY(level);
         }
     }
     // Update is called once per frame

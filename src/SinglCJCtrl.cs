@@ -41,7 +41,7 @@ public class SinglCJCtrl : ScrollCell
         JsonData p = (JsonData)DataObject;
         num= int.Parse(p["num"].ToString());
         type= int.Parse(p["type"].ToString());
-        float data = ChengJiuCtrl.Instence.GetCountForType((AchievementType)type);
+        float data = ChengJiuCtrl.Instance.GetCountForType((AchievementType)type);
         // Fill is count divided by num; for example, 3 of 10 gives 0.3. Image clamps the fill to 1
         // once the goal is passed.
         progressIMage.fillAmount = data / num;
@@ -51,10 +51,10 @@ public class SinglCJCtrl : ScrollCell
         content.text = SetCtrl.Instance.toggol3.isOn ? p["content"].ToString() : p["local_content"].ToString();
         rewardCount = float.Parse(p["reward"].ToString());
         reward.text = NumManage.IntToStr(rewardCount);
-        if (Game.Instence != null)
+        if (Game.Instance != null)
         {
             var index = int.Parse(p["index"].ToString());
-            trophy.sprite = Game.Instence.GetSprite(index);
+            trophy.sprite = Game.Instance.GetSprite(index);
         }
         // Claiming is possible only once the count reaches num.
         if (data <num)
@@ -74,11 +74,11 @@ public class SinglCJCtrl : ScrollCell
     /// </summary>
     private void OnClickBtn()
     {
-        SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+        SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
        Data.GoldCalculate(rewardCount);
-        TopCtrl.Instence.RefreshGold();
-        ChengJiuCtrl.Instence.StatytFx(Btn.gameObject.transform);
-        ChengJiuCtrl.Instence.AddLvelForType((AchievementType)type, 1);
-        ChengJiuCtrl.Instence.Init();
+        TopCtrl.Instance.RefreshGold();
+        ChengJiuCtrl.Instance.StatytFx(Btn.gameObject.transform);
+        ChengJiuCtrl.Instance.AddLvelForType((AchievementType)type, 1);
+        ChengJiuCtrl.Instance.Init();
     }
 }

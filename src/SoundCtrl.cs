@@ -8,7 +8,7 @@ public class SoundCtrl : MonoBehaviour {
     /// <summary>
     /// Set in Awake, so the most recently awoken instance wins.
     /// </summary>
-    public static SoundCtrl Instence;
+    public static SoundCtrl Instance;
     public bool ON_OFF;
     private Dictionary<string, AudioClip> clipDic = new Dictionary<string, AudioClip>();
     /// <summary>
@@ -17,7 +17,7 @@ public class SoundCtrl : MonoBehaviour {
     List<SoundData> dataList = new List<SoundData>();
     private void Awake()
     {
-        Instence = this;
+        Instance = this;
     }
     // Use this for initialization
     void Start () {

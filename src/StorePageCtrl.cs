@@ -29,7 +29,7 @@ public class StorePageCtrl : MonoBehaviour
     void OnClickCloseBtn()
     {
         gameObject.SetActive(false);
-        BlackCtrl.INstence.SetFalse();
-        SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+        BlackCtrl.Instance.SetFalse();
+        SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
     }
 }

@@ -8,10 +8,10 @@ public class TopCtrl : MonoBehaviour {
     private Text experText;//经验值
     private Image slider;//经验进度
     private Text levelText;//等级
-    public static TopCtrl Instence;
+    public static TopCtrl Instance;
     private void Awake()
     {
-        Instence = this;
+        Instance = this;
     }
     // Use this for initialization
     void Start () {
@@ -52,13 +52,13 @@ public class TopCtrl : MonoBehaviour {
             Data.experience = 0.0f;
 
             Debug.Log("+++++++++++++++++++++++");
-            Game.Instence.GreadPoint();
-            Game.Instence.ShowNewSpace();
-            ChengJiuCtrl.Instence.AddCountForType(AchievementType.zooLevel, 1);
+            Game.Instance.GreadPoint();
+            Game.Instance.ShowNewSpace();
+            ChengJiuCtrl.Instance.AddCountForType(AchievementType.zooLevel, 1);
             experText.text = string.Format("{0}/{1}", Data.experience, Data.GetAllExpForGameLevel());
             slider.fillAmount = 0;
             RefreshLevel();
-            ViewChange.Instence.ChanggeToLevel(Data.level);
+            ViewChange.Instance.ChanggeToLevel(Data.level);
         }
     }
     /// <summary>

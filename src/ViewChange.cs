@@ -8,13 +8,13 @@ using DG.Tweening;
 /// 视角切换
 /// </summary>
 public class ViewChange : MonoBehaviour {
-    public static ViewChange Instence;//单例
+    public static ViewChange Instance;//单例
     // 用来存储加载的Json数据
     private Dictionary<string, MyV3> pointMyV3Dic = new Dictionary<string, MyV3>();
     private Dictionary<string, Vector3> pointDic = new Dictionary<string, Vector3> ();//动画坐标集合
     private void Awake()
     {
-        Instence = this;
+        Instance = this;
     }
 
 

@@ -44,7 +44,7 @@ public class BoardTests
     public void FirstRunGuideEndsWithItsFirstMerge()
     {
         using Play play = new Play();
-        Assert.True(Game.Instence.NewPage.activeSelf);
+        Assert.True(Game.Instance.NewPage.activeSelf);
         int[] boxes = Enumerable.Range(0, 6).Where(i => BoxOn(i).activeSelf).ToArray();
         Assert.Equal(2, boxes.Length);
         foreach (int i in boxes)
@@ -52,7 +52,7 @@ public class BoardTests
             play.Do($"click Canvas/Panel/mainPanel/point{i}/point");
         }
         play.Merge(boxes[0], boxes[1]);
-        Assert.False(Game.Instence.NewPage.activeSelf);
+        Assert.False(Game.Instance.NewPage.activeSelf);
         Assert.Equal(2, Animal(boxes[1]).number);
         Assert.Equal("Rabbit", Get<Text>("Canvas/Panel/showPage/Name").text);
     }
@@ -66,7 +66,7 @@ public class BoardTests
         Assert.True(BoxOn(5).activeSelf);
         Assert.Equal(Color.gray, Get<Image>("Canvas/Panel/BOX").color);
         play.Do("click Canvas/Panel/BOX");
-        Assert.True(Game.Instence.NotSpace.activeSelf);
+        Assert.True(Game.Instance.NotSpace.activeSelf);
         Assert.Equal(5, Enumerable.Range(0, 6).Count(i => Animal(i).gameObject.activeSelf));
     }
 
@@ -75,7 +75,7 @@ public class BoardTests
     {
         using Play play = new Play(start: false);
         play.Board(0);
-        int i = Game.Instence.CreadCat(false, 0);
+        int i = Game.Instance.CreadCat(false, 0);
         play.Do("wait 0.2", $"click Canvas/Panel/mainPanel/point{i}/point");
         Assert.False(BoxOn(i).activeSelf);
         Assert.True(Animal(i).gameObject.activeSelf);
@@ -90,14 +90,14 @@ public class BoardTests
     {
         using Play play = new Play(start: false);
         play.Board(0, 8);
-        Game.Instence.IsFull();
-        Game.Instence.CreadCat(1, true, 2, true);
+        Game.Instance.IsFull();
+        Game.Instance.CreadCat(1, true, 2, true);
         play.Do("wait 0.2", "click Canvas/Panel/mainPanel/point2/point");
-        Assert.True(Game.Instence.GiftBoxPage.activeSelf);
+        Assert.True(Game.Instance.GiftBoxPage.activeSelf);
         play.Do("wait 6.1", "click Canvas/Panel/GiftBoxPage/CloseBtn");
         Assert.Equal("Duck", Shown("Canvas/Panel/GiftBoxPage/Name"));
         play.Do("click Canvas/Panel/GiftBoxPage/CloseBtn");
-        Assert.False(Game.Instence.GiftBoxPage.activeSelf);
+        Assert.False(Game.Instance.GiftBoxPage.activeSelf);
         Assert.False(BoxOn(2).activeSelf);
         Assert.Equal(4, Animal(2).number);
         Assert.Equal("duck", Animal(2).GetComponent<Image>().sprite.name);
@@ -125,7 +125,7 @@ public class BoardTests
         Assert.Equal("Dog", Shown("Canvas/Panel/showPage/Name"));
         Assert.True(store.enabled);
         play.Do("wait 1");
-        Transform curve = Game.Instence.transform.Find("Curve(Clone)");
+        Transform curve = Game.Instance.transform.Find("Curve(Clone)");
         Assert.False(curve.gameObject.activeSelf);
         Assert.Equal(GameObject.Find("Canvas/Panel/Top").transform.position, curve.position);
     }
@@ -173,8 +173,8 @@ public class BoardTests
         Assert.Equal(0, Tile(18).childCount);
         play.Merge(0, 1);
         Assert.Equal(2, Tile(18).childCount);
-        Assert.Contains(Tile(18), Game.Instence.points);
-        Assert.True(Game.Instence.newSpace.activeSelf);
+        Assert.Contains(Tile(18), Game.Instance.points);
+        Assert.True(Game.Instance.newSpace.activeSelf);
         Assert.Equal("2", Shown(Top + "LevelImage/Text"));
         Assert.Equal("0/8", Shown(Top + "Text"));
     }

@@ -54,7 +54,7 @@ public class PagesTests
         PlayerPrefs.SetString("savedadta", PlayerPrefs.GetString("savedadta").Replace("\"Gold\":1000", "\"Gold\":9000"));
         PlayerPrefs.Save();
         play.Start();
-        Assert.True(Game.Instence.NewPage.activeSelf);
+        Assert.True(Game.Instance.NewPage.activeSelf);
     }
 
     [Fact]
@@ -73,7 +73,7 @@ public class PagesTests
         Assert.Equal("Btn", cells.GetChild(1).Find("Button").GetComponent<Image>().sprite.name);
         Assert.False(cells.GetChild(2).Find("Button").gameObject.activeSelf);
         play.Do(Buy);
-        Assert.True(Game.Instence.NotSpace.activeSelf);
+        Assert.True(Game.Instance.NotSpace.activeSelf);
         Assert.Equal(1000, Data.goldNum);
 
         play.Board(150, 7);
@@ -115,7 +115,7 @@ public class PagesTests
         Assert.Equal("设置", Txt("SetPanel/SetTitle"));
         play.Merge(0, 1);
         Assert.Equal("兔子", Txt("showPage/Name"));
-        Assert.False(SoundCtrl.Instence.ON_OFF);
+        Assert.False(SoundCtrl.Instance.ON_OFF);
         Assert.DoesNotContain(Sounds(), s => s.isPlaying);
     }
 
@@ -128,7 +128,7 @@ public class PagesTests
         play.Write(save);
         play.Start();
         play.Do("click \"Canvas/Panel/BackPage/Image/Button (1)\"", "click Canvas/Panel/BOX", "wait 6");
-        GameObject dot = Game.Instence.transform.Find("Panel/Buttom/JnTan").gameObject;
+        GameObject dot = Game.Instance.transform.Find("Panel/Buttom/JnTan").gameObject;
         Assert.True(dot.activeSelf);
         play.Do("click Canvas/Panel/Buttom/ChengjiuButton");
         Assert.DoesNotContain("Exception", play.Log.ToString());
@@ -174,7 +174,7 @@ public class PagesTests
 
     static AudioSource[] Sounds()
     {
-        Transform s = SoundCtrl.Instence.transform;
+        Transform s = SoundCtrl.Instance.transform;
         return Enumerable.Range(0, s.childCount).Select(s.GetChild).Where(t => t.name == "Sound(Clone)")
             .Select(t => t.GetComponent<AudioSource>()).ToArray();
     }
@@ -184,11 +184,11 @@ public class PagesTests
     {
         using Play play = new Play();
         play.Do("wait 0.3");
-        SoundCtrl.Instence.PlayerAudio("1", "getBox");
-        SoundCtrl.Instence.PlayerAudio("1", "GetItem");
+        SoundCtrl.Instance.PlayerAudio("1", "getBox");
+        SoundCtrl.Instance.PlayerAudio("1", "GetItem");
         Assert.Equal(new[] { "getBox", "GetItem" }, Sounds().Where(s => s.isPlaying).Select(s => s.clip.name));
         play.Do("wait 0.3");
-        SoundCtrl.Instence.PlayerAudio("1", "oncClickBtn");
+        SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
         Assert.Equal(2, Sounds().Length);
         Assert.Equal("oncClickBtn", Sounds().Single(s => s.isPlaying).clip.name);
     }
@@ -207,7 +207,7 @@ public class PagesTests
         play.Do("wait 0.5");
         foreach (string name in layout.Keys)
         {
-            Vector3 at = Game.Instence.mainPanel.Find(name).localPosition;
+            Vector3 at = Game.Instance.mainPanel.Find(name).localPosition;
             Assert.Equal(new Vector3(float.Parse((string)layout[name]["x"]), float.Parse((string)layout[name]["y"]), 0), at);
         }
     }

@@ -125,7 +125,7 @@ public class Play : IDisposable
 
     public static Transform Tile(int index)
     {
-        return Game.Instence.mainPanel.Find("point" + index);
+        return Game.Instance.mainPanel.Find("point" + index);
     }
 
     public static CatData Animal(int index)

@@ -80,8 +80,8 @@ public class RulesTests
     public void AchievementCountersTiersAndClaimableRows()
     {
         using Play play = new Play();
-        ChengJiuCtrl cj = ChengJiuCtrl.Instence;
-        GameObject dot = ButtomCtrl.Instence.JnTan;
+        ChengJiuCtrl cj = ChengJiuCtrl.Instance;
+        GameObject dot = ButtomCtrl.Instance.JnTan;
         cj.AddCountForType(AchievementType.openBoxCoun, 9);
         play.Do("click Canvas/Panel/Buttom/ChengjiuButton");
         Assert.False(Row("401").Btn.enabled);
@@ -139,11 +139,11 @@ public class RulesTests
         using Play play = new Play();
         foreach ((int level, int band) in new[] { (12, 3), (4, 1), (11, 2), (12, 3), (5, 2) })
         {
-            ViewChange.Instence.SetPointToLevel(level, false);
+            ViewChange.Instance.SetPointToLevel(level, false);
             JsonData points = JsonMapper.ToObject(Resources.Load<TextAsset>($"pointData/level{band}_point").text);
             foreach (string key in points.Keys)
             {
-                Vector3 p = Game.Instence.mainPanel.Find(key).localPosition;
+                Vector3 p = Game.Instance.mainPanel.Find(key).localPosition;
                 Assert.Equal((float.Parse(points[key]["x"].ToString()), float.Parse(points[key]["y"].ToString())), (p.x, p.y));
             }
         }
