@@ -15,7 +15,7 @@ public class BOX : MonoBehaviour
     {
         GetComponent<Button>().onClick.AddListener(() =>
         {
-            SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+            SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
             // IsFull is true when a tile is free.
             if (Game.Instance.IsFull())
             {

@@ -45,7 +45,7 @@ public class ButtomCtrl : MonoBehaviour
         doubleGlodBtn.onClick.AddListener(()=> {
             doubleGlodPage.SetActive(true);
             BlackCtrl.Instance.SetTrue();
-            SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+            SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
         });
 
         setBtn = transform.Find("SetButton").GetComponent<Button>();
@@ -55,7 +55,7 @@ public class ButtomCtrl : MonoBehaviour
         gradeBtn.onClick.AddListener(()=> {
             gradePage.SetActive(true);
             BlackCtrl.Instance.SetTrue();
-            SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+            SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
         });
 
         // Turning the page on and straight off runs its scripts' Awake, OnEnable and OnDisable
@@ -84,14 +84,14 @@ public class ButtomCtrl : MonoBehaviour
     {   
         photoPage.SetActive(true);
         BlackCtrl.Instance.SetTrue();
-        SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+        SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
 
     }
     void OnClickStoretBtn()
     {
       storePage.SetActive(true);
         BlackCtrl.Instance.SetTrue();
-        SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+        SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
     }
 
     void OnClickdoubleGlodBtn()
@@ -102,7 +102,7 @@ public class ButtomCtrl : MonoBehaviour
     void OnClicksetBtn()
     {
         setPage.gameObject.SetActive(true);
-         SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+         SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
         BlackCtrl.Instance.SetTrue();
 
     }

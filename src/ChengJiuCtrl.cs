@@ -44,7 +44,7 @@ public class ChengJiuCtrl : MonoBehaviour
         ReturnBtn.onClick.AddListener(()=> {
             gameObject.SetActive(false);
               BlackCtrl.Instance.SetFalse();
-            SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+            SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
         });
     }
     /// <summary>

@@ -110,7 +110,7 @@ public class DemoCell : ScrollCell
     {
 
 
-        SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+        SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
         // A false result means there is no room, so nothing is bought or charged.
         bool isHave=Game.Instance.IsFull();
         if(!isHave)

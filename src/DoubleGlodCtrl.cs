@@ -21,7 +21,7 @@ public class DoubleGlodCtrl : MonoBehaviour
         returnBtn.onClick.AddListener(()=> {
             gameObject.SetActive(false);
             BlackCtrl.Instance.SetFalse();
-            SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+            SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
         });
         doubleBtn.onClick.AddListener(OnClickDoubleBtn);
         conText = transform.Find("Image/doubleCont").GetComponent<Text>();
@@ -42,13 +42,13 @@ public class DoubleGlodCtrl : MonoBehaviour
             conText.text = SetCtrl.Instance.toggol3.isOn ? "加速成功" : "Succeed";
             doubleBtn.transform.Find("doubleBtn").GetComponent<Text>().text = SetCtrl.Instance.toggol3.isOn?"关闭": "Close";
             Game.Instance.InitAllGlod(2);
-            SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+            SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
         }
         else if (index ==2)
         {
             gameObject.SetActive(false);
             BlackCtrl.Instance.SetFalse();
-            SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+            SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
         }
     }
     /// <summary>

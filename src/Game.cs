@@ -236,7 +236,7 @@ public class Game : MonoBehaviour
             {
                 BackPage.SetActive(false);
                 BlackCtrl.Instance.SetFalse();
-                SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+                SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
             }
             );
         btn1.onClick.AddListener(
@@ -246,7 +246,7 @@ public class Game : MonoBehaviour
                 TopCtrl.Instance.RefreshGold();
                 BackPage.SetActive(false);
                 BlackCtrl.Instance.SetFalse();
-                SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+                SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
             }
            );
     }
@@ -358,7 +358,7 @@ public class Game : MonoBehaviour
             }
         });
 
-        SoundCtrl.Instance.PlayerAudio("1", "getBox");
+        SoundCtrl.Instance.PlayAudio("1", "getBox");
         return rN;
     }
     /// <summary>
@@ -448,7 +448,7 @@ public class Game : MonoBehaviour
 
                     GameObject FX = GetFX();
                     FX.GetComponent<FXCtrl>().StartTx("succeedList", NextCat.position);
-                    SoundCtrl.Instance.PlayerAudio("1", "GetItem");
+                    SoundCtrl.Instance.PlayAudio("1", "GetItem");
                     break;
                 }
                 else

@@ -36,7 +36,7 @@ public class GliftBocCtrl : MonoBehaviour
         animalName.text = SetCtrl.Instance.toggol3.isOn ? "正在转出奖励..." : "In the draw...";
         CloseBtn.gameObject.SetActive(false);
         FXImage.gameObject.SetActive(false);
-        SoundCtrl.Instance.PlayerAudio("1", "coujiang");
+        SoundCtrl.Instance.PlayAudio("1", "coujiang");
         StartCoroutine("Animation");
     }
     IEnumerator Animation()
@@ -72,7 +72,7 @@ public class GliftBocCtrl : MonoBehaviour
     }
     private void OnClickBtn()
     {
-        SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+        SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
         // isOn true means the single upgrade is unused; the first press raises num by one, the
         // next press closes.
         if (isOn)
@@ -90,7 +90,7 @@ public class GliftBocCtrl : MonoBehaviour
     }
     private void OnClose()
     {
-        SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+        SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
         gameObject.SetActive(false);
         BlackCtrl.Instance.SetFalse();
         Debug.Log(Box.name);

@@ -46,6 +46,6 @@ public class MaskCtrl : MonoBehaviour
         cat.gameObject.SetActive(true);
         ChengJiuCtrl.Instance.AddCountForType(AchievementType.openBoxCoun, 1);
         Game.Instance.GetFX().GetComponent<FXCtrl>().StartTx("boxList", transform.position);
-        SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+        SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
     }
 }

@@ -24,7 +24,7 @@ public class PhotoPageCtrl : MonoBehaviour
         Close.onClick.AddListener(()=> {
             gameObject.SetActive(false);
             BlackCtrl.Instance.SetFalse();
-            SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+            SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
         });
     }
     /// <summary>

@@ -35,7 +35,7 @@ public class SetCtrl : MonoBehaviour
         close.onClick.AddListener(()=> {
             gameObject.SetActive(false);
             BlackCtrl.Instance.SetFalse();
-            SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+            SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
         });
         toggol1.onValueChanged.AddListener((bool value) => { 
             AudioCtrl();

@@ -14,7 +14,7 @@ public class ShowPageCtrl : MonoBehaviour
         closeBtn.onClick.AddListener(() =>
         {
             gameObject.SetActive(false);
-            SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+            SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
         });
     }
     public void OnShow(int num)

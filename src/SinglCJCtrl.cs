@@ -74,7 +74,7 @@ public class SinglCJCtrl : ScrollCell
     /// </summary>
     private void OnClickBtn()
     {
-        SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+        SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
        Data.GoldCalculate(rewardCount);
         TopCtrl.Instance.RefreshGold();
         ChengJiuCtrl.Instance.StatytFx(Btn.gameObject.transform);

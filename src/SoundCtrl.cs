@@ -33,25 +33,25 @@ public class SoundCtrl : MonoBehaviour {
     /// </summary>
     /// <param name="type"></param>
     /// <param name="audioName"></param>
-    public void PlayerAudio(string type,string audioName)
+    public void PlayAudio(string type,string audioName)
     {
         // ON_OFF stays false until Start runs, so calls made before Start play nothing.
         if (!ON_OFF) return;
         if (clipDic.ContainsKey(audioName))
         {
-            PlayerAudio(type, clipDic[audioName]);
+            PlayAudio(type, clipDic[audioName]);
         }
         else
         {
             AudioClip clip = Resources.Load("sound/" + audioName, typeof(AudioClip)) as AudioClip;
-            PlayerAudio(type,clip);
+            PlayAudio(type,clip);
         }
     }
     /// <summary>
     /// 播放音效
     /// </summary>
     /// <param name="clip"></param>
-    private void PlayerAudio(string type, AudioClip clip)
+    private void PlayAudio(string type, AudioClip clip)
     {
         // Reuses the first idle source. The type is recorded but plays no part in choosing a
         // source.

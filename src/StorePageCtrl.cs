@@ -30,6 +30,6 @@ public class StorePageCtrl : MonoBehaviour
     {
         gameObject.SetActive(false);
         BlackCtrl.Instance.SetFalse();
-        SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+        SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
     }
 }

@@ -184,11 +184,11 @@ public class PagesTests
     {
         using Play play = new Play();
         play.Do("wait 0.3");
-        SoundCtrl.Instance.PlayerAudio("1", "getBox");
-        SoundCtrl.Instance.PlayerAudio("1", "GetItem");
+        SoundCtrl.Instance.PlayAudio("1", "getBox");
+        SoundCtrl.Instance.PlayAudio("1", "GetItem");
         Assert.Equal(new[] { "getBox", "GetItem" }, Sounds().Where(s => s.isPlaying).Select(s => s.clip.name));
         play.Do("wait 0.3");
-        SoundCtrl.Instance.PlayerAudio("1", "oncClickBtn");
+        SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
         Assert.Equal(2, Sounds().Length);
         Assert.Equal("oncClickBtn", Sounds().Single(s => s.isPlaying).clip.name);
     }
