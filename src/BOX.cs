@@ -16,10 +16,9 @@ public class BOX : MonoBehaviour
         GetComponent<Button>().onClick.AddListener(() =>
         {
             SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
-            // IsFull is true when a tile is free.
-            if (Game.Instance.IsFull())
+            if (Game.Instance.HasFreePoint())
             {
-                Game.Instance.CreadCat(true, 0);
+                Game.Instance.CreateCat(true, 0);
                 ChengJiuCtrl.Instance.AddCountForType(AchievementType.inputBox, 1);
             }
             else
@@ -29,7 +28,7 @@ public class BOX : MonoBehaviour
         });
     }
     /// <summary>
-    /// Called from Game.IsFull, possibly before Start, so the Image is looked up each time.
+    /// Called from Game.HasFreePoint, possibly before Start, so the Image is looked up each time.
     /// </summary>
     public void UIChange(bool free)
     {

@@ -112,7 +112,7 @@ public class DemoCell : ScrollCell
 
         SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
         // A false result means there is no room, so nothing is bought or charged.
-        bool isHave=Game.Instance.IsFull();
+        bool isHave=Game.Instance.HasFreePoint();
         if(!isHave)
         {
             Game.Instance.NotSpaceTrue();
@@ -120,7 +120,7 @@ public class DemoCell : ScrollCell
             return;
         }
         Debug.Log(level+":buyLevel");
-        Game.Instance.CreadCat(level,false);
+        Game.Instance.CreateCat(level,false);
         // Gold is deducted after the animal is created.
         Data.goldNum -= goldCount;
         ChengJiuCtrl.Instance.AddCountForType(AchievementType.buyCount, 1);

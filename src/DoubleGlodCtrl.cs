@@ -41,7 +41,7 @@ public class DoubleGlodCtrl : MonoBehaviour
         {
             conText.text = SetCtrl.Instance.toggol3.isOn ? "加速成功" : "Succeed";
             doubleBtn.transform.Find("doubleBtn").GetComponent<Text>().text = SetCtrl.Instance.toggol3.isOn?"关闭": "Close";
-            Game.Instance.InitAllGlod(2);
+            Game.Instance.InitAllGold(2);
             SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
         }
         else if (index ==2)

@@ -34,8 +34,8 @@ public class Game : MonoBehaviour
     /// </summary>
     public List<Transform> points = new List<Transform>();
     /// <summary>
-    /// Indices into points whose box and animal are both inactive; rebuilt by IsFull and read by
-    /// GetRandom.
+    /// Indices into points whose box and animal are both inactive; rebuilt by HasFreePoint and read
+    /// by GetRandom.
     /// </summary>
     private List<int> randomIndex = new List<int>();
     public Dictionary<int, Sprite> spriteDic = new Dictionary<int, Sprite>();
@@ -49,16 +49,16 @@ public class Game : MonoBehaviour
     /// <summary>
     /// Offline gold from the last restore, kept so the double-reward paths can grant it again.
     /// </summary>
-    private long gloadCount;
+    private long offlineGold;
     /// <summary>
     /// World position where the current drag began; a swapped animal is tweened back here.
     /// </summary>
-    private Vector3 recordTransform;
+    private Vector3 dragStartPosition;
     public GameObject FX;
 
     private bool IsTiming;
 
-    private float CountDown;
+    private float firstEscapeTime;
 
     private bool isZidong;
 
@@ -94,7 +94,7 @@ public class Game : MonoBehaviour
             OnTheFirstTry.Instance.InitPanel();
         }
 
-        // Autosave runs on both paths; OnQuitGame itself skips saving while NewPage is active.
+        // Autosave runs on both paths; SaveGame itself skips saving while NewPage is active.
         isZidong = true;
         StartCoroutine("ZiDong");
 
@@ -114,10 +114,10 @@ public class Game : MonoBehaviour
         }
         CatDataModel _CM = JsonMapper.ToObject<CatDataModel>(saveData);
 
-        // The saved gold is set first, so the offline gold that GetGload then adds stays in the
+        // The saved gold is set first, so the offline gold that GetOfflineGold then adds stays in the
         // total.
         Data.goldNum = _CM.Gold;
-        GetGload(_CM.time, _CM.speed);
+        GetOfflineGold(_CM.time, _CM.speed);
         Data.experience = _CM.Exper;
         Data.level = _CM.Level;
         ViewChange.Instance.InitView(Data.level);
@@ -135,7 +135,7 @@ public class Game : MonoBehaviour
             // Skips tiles that already have children so a tile is never built twice.
             if (trans.childCount == 0)
             {
-                GreadPoint(trans.transform);
+                CreatePoint(trans.transform);
             }
         }
         // Keys are tile names; every saved tile gets an active animal with its level, and the
@@ -195,7 +195,7 @@ public class Game : MonoBehaviour
             }
         }
     }
-    private void GetGload(DateTime _time, int speed)
+    private void GetOfflineGold(DateTime _time, int speed)
     {
         // Elapsed time is taken from NTPTool.SysTime, not the device clock.
         TimeSpan ts = NTPTool.SysTime.Subtract(_time);
@@ -223,10 +223,10 @@ public class Game : MonoBehaviour
         BackPage.transform.DOScale(Vector3.one, 0.5f);
         BlackCtrl.Instance.SetTrue();
         // Gold is added at once; btn1 adds the same amount a second time.
-        gloadCount = speed * us;
-        Data.goldNum += gloadCount;
+        offlineGold = speed * us;
+        Data.goldNum += offlineGold;
         TopCtrl.Instance.RefreshGold();
-        BackPage.transform.Find("GlodText").GetComponent<Text>().text = NumManage.IntToStr(gloadCount);
+        BackPage.transform.Find("GlodText").GetComponent<Text>().text = NumManage.IntToStr(offlineGold);
         Button btn1 = BackPage.transform.Find("Image/Button").GetComponent<Button>();
         Button btn2 = BackPage.transform.Find("Image/Button (1)").GetComponent<Button>();
         // Listeners are added on every call and never removed, so each restore in one session
@@ -242,7 +242,7 @@ public class Game : MonoBehaviour
         btn1.onClick.AddListener(
             delegate
             {
-                Data.goldNum += gloadCount;
+                Data.goldNum += offlineGold;
                 TopCtrl.Instance.RefreshGold();
                 BackPage.SetActive(false);
                 BlackCtrl.Instance.SetFalse();
@@ -256,11 +256,11 @@ public class Game : MonoBehaviour
         // "Back" grants the offline amount a second time and shows it as a doubled total.
         if (id == "Back")
         {
-            Data.goldNum += gloadCount;
+            Data.goldNum += offlineGold;
             TopCtrl.Instance.RefreshGold();
             BackPage.SetActive(false);
             GetGloadPage.SetActive(true);
-            GetGloadPage.transform.Find("Text").GetComponent<Text>().text = NumManage.IntToStr(gloadCount * 2);
+            GetGloadPage.transform.Find("Text").GetComponent<Text>().text = NumManage.IntToStr(offlineGold * 2);
             var btn = GetGloadPage.transform.Find("Button").GetComponent<Button>();
             btn.onClick.AddListener(
                  delegate
@@ -273,24 +273,24 @@ public class Game : MonoBehaviour
     }
     /// <summary>
     /// Spawns a level-1 box on a random free tile when one exists; returns that tile index, or 0
-    /// when nothing spawned. IsFull runs again afterwards to refresh randomIndex and the box button
-    /// for the tile just used.
+    /// when nothing spawned. HasFreePoint runs again afterwards to refresh randomIndex and the box
+    /// button for the tile just used.
     /// </summary>
-    public int CreadCat(bool isRandom, int _count)
+    public int CreateCat(bool isRandom, int _count)
     {
         int ranPont = 0;
-        if (IsFull())
+        if (HasFreePoint())
         {
-            ranPont = CreadCat(1, isRandom, _count);
+            ranPont = CreateCat(1, isRandom, _count);
         }
-        IsFull();
+        HasFreePoint();
         return ranPont;
     }
     /// <summary>
     /// A nonzero _index picks that tile; 0 picks a random free one, so tile 0 itself can only come
     /// up randomly.
     /// </summary>
-    public int CreadCat(int level, bool isRandom, int _index = 0, bool gift = false)
+    public int CreateCat(int level, bool isRandom, int _index = 0, bool gift = false)
     {
         int rN = GetRandom();
         if (_index != 0)
@@ -362,8 +362,8 @@ public class Game : MonoBehaviour
         return rN;
     }
     /// <summary>
-    /// Expects IsFull to have filled randomIndex; with it empty, Random.Range returns 0 and the
-    /// indexer throws.
+    /// Expects HasFreePoint to have filled randomIndex; with it empty, Random.Range returns 0 and
+    /// the indexer throws.
     /// </summary>
     private int GetRandom()
     {
@@ -372,40 +372,37 @@ public class Game : MonoBehaviour
             Debug.Log("获取可创建动物的随机索引值错误");
         }
 
-        int cTem = UnityEngine.Random.Range(0, randomIndex.Count);
-
-        return randomIndex[cTem];
+        return randomIndex[UnityEngine.Random.Range(0, randomIndex.Count)];
     }
     /// <summary>
-    /// Despite the name, returns true when at least one tile is free, and rebuilds randomIndex as a
-    /// side effect.
+    /// Returns true when at least one tile is free, and rebuilds randomIndex as a side effect.
     /// </summary>
-    public bool IsFull()
+    public bool HasFreePoint()
     {
         randomIndex.Clear();
-        bool isFull = false;
+        bool hasFree = false;
         for (int i = 0; i < points.Count; i++)
         {
             if (!points[i].GetChild(1).gameObject.activeSelf && !points[i].GetChild(0).gameObject.activeSelf)
             {
                 randomIndex.Add(i);
-                isFull = true;
+                hasFree = true;
             }
         }
         if (BOX.Instance != null)
         {
-            BOX.Instance.UIChange(isFull);
+            BOX.Instance.UIChange(hasFree);
         }
-        return isFull;
+        return hasFree;
     }
     public void OnPointerDown(Transform catPoint)
     {
-        recordTransform = new Vector3(catPoint.position.x, catPoint.position.y, catPoint.position.z);
+        dragStartPosition = catPoint.position;
     }
     /// <summary>
     /// 拖拽结束时
     /// </summary>
-    public void OnPointerUp(Transform catPoint, Transform parent, Vector3 mousoPoin)
+    public void OnPointerUp(Transform catPoint, Transform parent, Vector3 mousePoint)
     {
         bool isTween = false;
         for (int i = 0; i < points.Count; i++)
@@ -420,14 +417,14 @@ public class Game : MonoBehaviour
 
             if (Vector3.Distance(catPoint.position, weiZhi) < 100f && catPoint != NextCat)
             {
-                if (catPoint.GetComponent<CatData>().number - NextCat.GetComponent<CatData>().number == 0
+                if (catPoint.GetComponent<CatData>().number == NextCat.GetComponent<CatData>().number
                     && NextCat.gameObject.activeSelf && NextCat.GetComponent<CatData>().number != 30)
                 {
 
-                    ExperADD(catPoint.GetComponent<CatData>().number);
+                    AddExper(catPoint.GetComponent<CatData>().number);
 
                     // The dragged animal is hidden and stops producing before the target levels
-                    // up, so the tile reads as free at the IsFull call below.
+                    // up, so the tile reads as free at the HasFreePoint call below.
                     catPoint.gameObject.SetActive(false);
                     catPoint.GetComponent<CatData>().StopCreat();
 
@@ -444,7 +441,7 @@ public class Game : MonoBehaviour
                     ChengJiuCtrl.Instance.AddCountForType(AchievementType.fuseAnimalCount, 1);
                     // Must run after the level increment so a new best level is detected.
                     IsNew(catData.number);
-                    IsFull();
+                    HasFreePoint();
 
                     GameObject FX = GetFX();
                     FX.GetComponent<FXCtrl>().StartTx("succeedList", NextCat.position);
@@ -457,7 +454,7 @@ public class Game : MonoBehaviour
                     {
                         Transform lastPont = parent;
                         Transform nextPoint = NextCat.parent;
-                        NextCat.DOMove(recordTransform, 0.2f).OnComplete(() =>
+                        NextCat.DOMove(dragStartPosition, 0.2f).OnComplete(() =>
                         {
                             GameObject FX = GetFX();
                             if (NextCat.gameObject.activeSelf)
@@ -487,10 +484,9 @@ public class Game : MonoBehaviour
                         NextCatBox.SetParent(lastPont);
                         nextCatItem.SetParent(lastPont);
                         lastCat.DOLocalMove(Vector3.zero, 0.2f);
-                        Transform ggg = NextCatBox.transform;
-                        NextCatBox.transform.DOLocalMove(new Vector3(0, 100f, 0), 0.2f).OnComplete(() =>
+                        NextCatBox.DOLocalMove(new Vector3(0, 100f, 0), 0.2f).OnComplete(() =>
                         {
-                            ggg.transform.localPosition = new Vector3(0, 100f, 0);
+                            NextCatBox.localPosition = new Vector3(0, 100f, 0);
                         });
                        
 
@@ -578,8 +574,7 @@ public class Game : MonoBehaviour
         }
         if (animalEyeDic.ContainsKey(number))
         {
-            Sprite _spr = animalEyeDic[number];
-            return _spr;
+            return animalEyeDic[number];
         }
         return null;
     }
@@ -592,8 +587,7 @@ public class Game : MonoBehaviour
         }
         if (spriteDic.ContainsKey(number))
         {
-            Sprite _spr = spriteDic[number];
-            return _spr;
+            return spriteDic[number];
         }
         // Unknown levels fall back to the level-1 sprite.
         return spriteDic[1];
@@ -620,7 +614,7 @@ public class Game : MonoBehaviour
     /// <summary>
     /// 经验值增加
     /// </summary>
-    void ExperADD(int level)
+    void AddExper(int level)
     {
         int _ex = Data.GetExperForLevel(level);
         Data.ExperCalculate(_ex);
@@ -650,7 +644,7 @@ public class Game : MonoBehaviour
     /// <summary>
     /// 刷新动物的金币
     /// </summary>
-    public void InitAllGlod(int IsDouble)
+    public void InitAllGold(int IsDouble)
     {
         Data.IsDouble = IsDouble;
         for (int i = 0; i < points.Count; i++)
@@ -701,40 +695,40 @@ public class Game : MonoBehaviour
     }
     private void Update()
     {
-        EixtDetection();
+        ExitDetection();
         if (Input.GetKeyDown(KeyCode.Space))
         {
-            GreadPoint(null);
+            CreatePoint(null);
         }
     }
     /// <summary>
     /// 退出游戏检测
     /// </summary>
-    private void EixtDetection()
+    private void ExitDetection()
     {
         if (Input.GetKeyDown(KeyCode.Escape))
         {
             // Two Escape presses within 2 seconds save and quit; the first press arms the timer.
-            if (CountDown == 0)
+            if (firstEscapeTime == 0)
             {
-                CountDown = Time.time;
+                firstEscapeTime = Time.time;
                 IsTiming = true;
             }
             else
             {
-                OnQuitGame();
+                SaveGame();
                 Application.Quit();
             }
         }
-        if (IsTiming && Time.time - CountDown > 2)
+        if (IsTiming && Time.time - firstEscapeTime > 2)
         {
-            CountDown = 0;
+            firstEscapeTime = 0;
             IsTiming = false;
         }
     }
     private void OnDestroy()
     {
-        OnQuitGame();
+        SaveGame();
         isZidong = false;
         StopCoroutine("ZiDong");
     }
@@ -747,13 +741,13 @@ public class Game : MonoBehaviour
         {
             yield return new WaitForSeconds(6);
             ChengJiuCtrl.Instance.REF();
-            OnQuitGame();
+            SaveGame();
         }
     }
     /// <summary>
     /// 退出游戏
     /// </summary>
-    private void OnQuitGame()
+    private void SaveGame()
     {
         if (NewPage.activeSelf)
         {
@@ -814,9 +808,9 @@ public class Game : MonoBehaviour
     /// <summary>
     /// 增加格子
     /// </summary>
-    public void GreadPoint(Transform _weizhi = null)
+    public void CreatePoint(Transform _weizhi = null)
     {
-        Transform _transfrom;
+        Transform tile;
         if (_weizhi == null)
         {
             Debug.Log(points.Count);
@@ -825,23 +819,23 @@ public class Game : MonoBehaviour
 
             Debug.Log(GameObject.FindGameObjectWithTag("point6").name);////指定6开始扩格子
             // The tag index depends on points.Count; e.g. with 7 points this picks "point17".
-            _transfrom = GameObject.FindGameObjectWithTag("point" + (24 - points.Count)).transform;
+            tile = GameObject.FindGameObjectWithTag("point" + (24 - points.Count)).transform;
         }
         else
         {
-            _transfrom = _weizhi;
+            tile = _weizhi;
         }
-        if (_transfrom.childCount >= 2)
+        if (tile.childCount >= 2)
         {
-            Debug.LogError(_transfrom.name);
+            Debug.LogError(tile.name);
         }
-        _transfrom.gameObject.SetActive(true);
+        tile.gameObject.SetActive(true);
         GameObject point = Resources.Load("floorAndAnim/point") as GameObject;
         GameObject image = Resources.Load("floorAndAnim/Image") as GameObject;
-        GameObject _point = Instantiate(point, _transfrom);
-        GameObject _Image = Instantiate(image, _transfrom);
-        points.Add(_transfrom);
-        _transfrom.GetComponent<Image>().color = new Color(255, 255, 255, 1);
+        Instantiate(point, tile);
+        Instantiate(image, tile);
+        points.Add(tile);
+        tile.GetComponent<Image>().color = new Color(255, 255, 255, 1);
     }
     public void NotSpaceTrue()
     {

@@ -14,8 +14,8 @@ public class OnTheFirstTry : MonoBehaviour
     public void InitPanel()
     {
         IsOn = true;
-        Game.Instance.CreadCat(false, 0);
-        Game.Instance.CreadCat(false, 0);
+        Game.Instance.CreateCat(false, 0);
+        Game.Instance.CreateCat(false, 0);
     }
     /// <summary>
     /// 引导的第一次合成完成; hiding NewPage lets saving start.

@@ -52,7 +52,7 @@ public class TopCtrl : MonoBehaviour {
             Data.experience = 0.0f;
 
             Debug.Log("+++++++++++++++++++++++");
-            Game.Instance.GreadPoint();
+            Game.Instance.CreatePoint();
             Game.Instance.ShowNewSpace();
             ChengJiuCtrl.Instance.AddCountForType(AchievementType.zooLevel, 1);
             experText.text = string.Format("{0}/{1}", Data.experience, Data.GetAllExpForGameLevel());

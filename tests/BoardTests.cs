@@ -75,7 +75,7 @@ public class BoardTests
     {
         using Play play = new Play(start: false);
         play.Board(0);
-        int i = Game.Instance.CreadCat(false, 0);
+        int i = Game.Instance.CreateCat(false, 0);
         play.Do("wait 0.2", $"click Canvas/Panel/mainPanel/point{i}/point");
         Assert.False(BoxOn(i).activeSelf);
         Assert.True(Animal(i).gameObject.activeSelf);
@@ -90,8 +90,8 @@ public class BoardTests
     {
         using Play play = new Play(start: false);
         play.Board(0, 8);
-        Game.Instance.IsFull();
-        Game.Instance.CreadCat(1, true, 2, true);
+        Game.Instance.HasFreePoint();
+        Game.Instance.CreateCat(1, true, 2, true);
         play.Do("wait 0.2", "click Canvas/Panel/mainPanel/point2/point");
         Assert.True(Game.Instance.GiftBoxPage.activeSelf);
         play.Do("wait 6.1", "click Canvas/Panel/GiftBoxPage/CloseBtn");
