@@ -14,7 +14,7 @@ public class ButtomCtrl : MonoBehaviour
     private Button storeBtn;
     public GameObject storePage;
 
-    private Button doubleGlodBtn;
+    private Button doubleGoldBtn;
     public GameObject doubleGlodPage;
 
     private Button setBtn;
@@ -24,8 +24,8 @@ public class ButtomCtrl : MonoBehaviour
     public GameObject gradePage;
 
     /// <summary>
-    /// Set in Awake so other panels, such as ChengJiuCtrl.REF, can reach the bar. If there are
-    /// several instances, the last one to wake wins.
+    /// Set in Awake so other panels, such as ChengJiuCtrl.RefreshJnTan, can reach the bar. If there
+    /// are several instances, the last one to wake wins.
     /// </summary>
     public static ButtomCtrl Instance;
     private void Awake()
@@ -39,17 +39,17 @@ public class ButtomCtrl : MonoBehaviour
         photoBtn.onClick.AddListener(OnClickPhotoBtn);
 
         storeBtn = transform.Find("StoreButton").GetComponent<Button>();
-        storeBtn.onClick.AddListener(OnClickStoretBtn);
+        storeBtn.onClick.AddListener(OnClickStoreBtn);
 
-        doubleGlodBtn = transform.Find("DoubleGold").GetComponent<Button>();
-        doubleGlodBtn.onClick.AddListener(()=> {
+        doubleGoldBtn = transform.Find("DoubleGold").GetComponent<Button>();
+        doubleGoldBtn.onClick.AddListener(()=> {
             doubleGlodPage.SetActive(true);
             BlackCtrl.Instance.SetTrue();
             SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
         });
 
         setBtn = transform.Find("SetButton").GetComponent<Button>();
-        setBtn.onClick.AddListener(OnClicksetBtn);
+        setBtn.onClick.AddListener(OnClickSetBtn);
 
         gradeBtn = transform.Find("ChengjiuButton").GetComponent<Button>();
         gradeBtn.onClick.AddListener(()=> {
@@ -87,19 +87,19 @@ public class ButtomCtrl : MonoBehaviour
         SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
 
     }
-    void OnClickStoretBtn()
+    void OnClickStoreBtn()
     {
       storePage.SetActive(true);
         BlackCtrl.Instance.SetTrue();
         SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
     }
 
-    void OnClickdoubleGlodBtn()
+    void OnClickDoubleGoldBtn()
     {
         doubleGlodPage.SetActive(true);
     }
     //设置界面
-    void OnClicksetBtn()
+    void OnClickSetBtn()
     {
         setPage.gameObject.SetActive(true);
          SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
@@ -107,17 +107,17 @@ public class ButtomCtrl : MonoBehaviour
 
     }
      /// <summary>
-     /// Called from ChengJiuCtrl.REF when at least one shown achievement can be claimed.
+     /// Called from ChengJiuCtrl.RefreshJnTan when at least one shown achievement can be claimed.
      /// </summary>
-     public void RefJIntanTrue()
+     public void ShowJnTan()
     {
         JnTan.SetActive(true);
     }
-     public void RefJIntanFale()
+     public void HideJnTan()
     {
         JnTan.SetActive(false);
     }
-    void OnClickgradeBtn()
+    void OnClickGradeBtn()
     {
         JnTan.SetActive(true);
     }

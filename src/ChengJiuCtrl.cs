@@ -21,7 +21,7 @@ public class ChengJiuCtrl : MonoBehaviour
     public static int animalLevel = 1;
 
     /// <summary>
-    /// Each index starts at 1 and picks which tier row of its type is shown. Only AddLvelForType
+    /// Each index starts at 1 and picks which tier row of its type is shown. Only AddLevelForType
     /// changes it.
     /// </summary>
     public static int inputBoxIndex = 1;
@@ -51,7 +51,7 @@ public class ChengJiuCtrl : MonoBehaviour
     /// Shows JnTan as soon as any shown row's counter reaches its "num", and returns there. If no
     /// row qualifies, or the list is empty, JnTan is hidden.
     /// </summary>
-    public void REF()
+    public void RefreshJnTan()
     { 
          for (int i = 0; i < allCJData.Count; i++)
         {
@@ -65,12 +65,12 @@ public class ChengJiuCtrl : MonoBehaviour
             if(countData>=condition)
             {
                 Debug.Log(countData+"+"+condition);
-                ButtomCtrl.Instance.RefJIntanTrue();
+                ButtomCtrl.Instance.ShowJnTan();
                 return;
             }
             
         }
-        ButtomCtrl.Instance.RefJIntanFale();
+        ButtomCtrl.Instance.HideJnTan();
     }
     private void OnEnable()
     {
@@ -168,7 +168,7 @@ public class ChengJiuCtrl : MonoBehaviour
     /// <summary>
     /// Raising an index by 1 makes the next Init show the next tier row of that type.
     /// </summary>
-    public void AddLvelForType(AchievementType type, int count)
+    public void AddLevelForType(AchievementType type, int count)
     {
         switch (type)
         {
@@ -193,9 +193,9 @@ public class ChengJiuCtrl : MonoBehaviour
         }
     }
     /// <summary>
-    /// Returns a snapshot of all twelve static values keyed by field name. Nothing is reset.
+    /// Returns a snapshot of all twelve static values keyed by field name, for the save.
     /// </summary>
-    public Dictionary<string, int> ClearData()
+    public Dictionary<string, int> GetCounters()
     {
         Dictionary<string, int> p = new Dictionary<string, int>()
         {
@@ -223,7 +223,7 @@ public class ChengJiuCtrl : MonoBehaviour
     /// <summary>
     /// The effect always starts at the panel centre (local zero).
     /// </summary>
-    public void StatytFx(Transform tras)
+    public void StartFx(Transform trans)
     {
         img.gameObject.SetActive(true);
         img.transform.localPosition = Vector3.zero;
@@ -249,7 +249,7 @@ public class ChengJiuCtrl : MonoBehaviour
     /// </summary>
     private void OnDisable()
     {
-        REF();
+        RefreshJnTan();
         img.gameObject.SetActive(false);
         StopCoroutine("FX");
     }

@@ -157,7 +157,7 @@ public class Data
             InitDic(CjData, "achievement", "id");
         }
     }
-    public static void GetLuData()
+    public static void GetLanguageData()
     {
         if (dataDic.Count < 1)
         {

@@ -21,7 +21,7 @@ public class DemoCell : ScrollCell
     public Button btn;
     public Text priceText;
     private Sprite grayBtn;
-    private Sprite waiteBtn;
+    private Sprite whiteBtn;
     void Start()
     {
         
@@ -43,11 +43,11 @@ public class DemoCell : ScrollCell
         {
             grayBtn = Resources.Load("TexTure/Store1/HBtn", typeof(Sprite)) as Sprite;
         }
-        if (waiteBtn == null)
+        if (whiteBtn == null)
         {
-            waiteBtn = Resources.Load("TexTure/Store1/Btn", typeof(Sprite)) as Sprite;
+            whiteBtn = Resources.Load("TexTure/Store1/Btn", typeof(Sprite)) as Sprite;
         }
-        btn.transform.GetComponent<Image>().sprite = waiteBtn;
+        btn.transform.GetComponent<Image>().sprite = whiteBtn;
         RefreshData();
     }
     /// <summary>
@@ -86,7 +86,7 @@ public class DemoCell : ScrollCell
             else
             {
                 btn.enabled = true;
-                btn.transform.GetComponent<Image>().sprite = waiteBtn;
+                btn.transform.GetComponent<Image>().sprite = whiteBtn;
             }
             img.enabled = true;
             btn.gameObject.SetActive(true);

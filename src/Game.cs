@@ -634,7 +634,7 @@ public class Game : MonoBehaviour
 
             if (NewPage.activeSelf && OnTheFirstTry.IsOn)
             {
-                OnTheFirstTry.Instance.IfOpenBox();
+                OnTheFirstTry.Instance.EndGuide();
             }
             ChengJiuCtrl.Instance.AddCountForType(AchievementType.animalLevel, 1);
             ButtomCtrl.Instance.InitBtns();
@@ -740,7 +740,7 @@ public class Game : MonoBehaviour
         while (isZidong == true)
         {
             yield return new WaitForSeconds(6);
-            ChengJiuCtrl.Instance.REF();
+            ChengJiuCtrl.Instance.RefreshJnTan();
             SaveGame();
         }
     }
@@ -801,7 +801,7 @@ public class Game : MonoBehaviour
             _CM.pointList.Add(points[i].tag);
         }
         _CM.IdAndPrice = _Idmm;
-        _CM.ChengJiu = ChengJiuCtrl.Instance.ClearData();
+        _CM.ChengJiu = ChengJiuCtrl.Instance.GetCounters();
         string str = JsonMapper.ToJson(_CM);
         PlayerPrefabTool.SetString(key, str);
     }

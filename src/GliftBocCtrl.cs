@@ -95,7 +95,7 @@ public class GliftBocCtrl : MonoBehaviour
         BlackCtrl.Instance.SetFalse();
         Debug.Log(Box.name);
         // Box must come from InitUI; num includes the upgrade if taken.
-        Box.GetComponent<MaskCtrl>().OnClickBtn_2(num);
+        Box.GetComponent<MaskCtrl>().OpenWithLevel(num);
     }
     /// <summary>
     /// Runs when OnClose hides the popup, so each opening starts with the upgrade available and the

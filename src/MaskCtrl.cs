@@ -29,7 +29,7 @@ public class MaskCtrl : MonoBehaviour
     /// <summary>
     /// 礼物箱抽奖结束: the animal gets the drawn level, then the box opens.
     /// </summary>
-    public void OnClickBtn_2(int level)
+    public void OpenWithLevel(int level)
     {
         transform.parent.GetChild(1).GetComponent<CatData>().number = level;
         type = string.Empty;

@@ -24,17 +24,17 @@ public class NumManage {
         else if (1000 <= num && num < 1000000)//判断k位
         {
              unit = num / 1000;
-            return ADDUnit(unit,"k");
+            return AddUnit(unit,"k");
         }
         else if (1000000 <= num && num < 1000000000)//判断m位
         {
             unit = num / 1000000;
-            return ADDUnit(unit, "m");
+            return AddUnit(unit, "m");
         }
         else if (1000000000 <= num )//判断b为
         {
             unit = num / 1000000000;
-            return ADDUnit(unit, "b");
+            return AddUnit(unit, "b");
         }
         else
         {
@@ -47,7 +47,7 @@ public class NumManage {
     /// </summary>
     /// <param name="f"></param>
     /// <param name="unit"></param>
-    private static string ADDUnit(float f, string unit)
+    private static string AddUnit(float f, string unit)
     {
         // Keeps about three significant figures. Example: 12.34 gives "12.3", 123.4 gives "123".
         if (f < 10)

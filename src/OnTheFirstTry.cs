@@ -20,7 +20,7 @@ public class OnTheFirstTry : MonoBehaviour
     /// <summary>
     /// 引导的第一次合成完成; hiding NewPage lets saving start.
     /// </summary>
-    public void IfOpenBox()
+    public void EndGuide()
     {
         IsOn = false;
         gameObject.SetActive(false);

@@ -24,7 +24,7 @@ public class SetCtrl : MonoBehaviour
     private void Awake()
     {
         Instance = this;
-        Data.GetLuData();
+        Data.GetLanguageData();
         Toggol3();
         // Once inactive, Start waits until the panel is first opened. Listeners and textDic are
         // not set up before then.

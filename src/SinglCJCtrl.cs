@@ -77,8 +77,8 @@ public class SinglCJCtrl : ScrollCell
         SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
        Data.GoldCalculate(rewardCount);
         TopCtrl.Instance.RefreshGold();
-        ChengJiuCtrl.Instance.StatytFx(Btn.gameObject.transform);
-        ChengJiuCtrl.Instance.AddLvelForType((AchievementType)type, 1);
+        ChengJiuCtrl.Instance.StartFx(Btn.gameObject.transform);
+        ChengJiuCtrl.Instance.AddLevelForType((AchievementType)type, 1);
         ChengJiuCtrl.Instance.Init();
     }
 }

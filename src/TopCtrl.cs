@@ -58,7 +58,7 @@ public class TopCtrl : MonoBehaviour {
             experText.text = string.Format("{0}/{1}", Data.experience, Data.GetAllExpForGameLevel());
             slider.fillAmount = 0;
             RefreshLevel();
-            ViewChange.Instance.ChanggeToLevel(Data.level);
+            ViewChange.Instance.ChangeToLevel(Data.level);
         }
     }
     /// <summary>

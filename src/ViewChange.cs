@@ -53,7 +53,7 @@ public class ViewChange : MonoBehaviour {
     /// 切换长级切换效果
     /// </summary>
     /// <param name="level"></param>
-    public void ChanggeToLevel(int level)
+    public void ChangeToLevel(int level)
     {
         SetPointToLevel(level, true);
     }

@@ -91,11 +91,11 @@ public class RulesTests
         play.Do("click Canvas/Panel/Buttom/ChengjiuButton");
         Assert.True(Row("401").Btn.enabled);
 
-        cj.AddLvelForType(AchievementType.openBoxCoun, 1);
+        cj.AddLevelForType(AchievementType.openBoxCoun, 1);
         cj.Init();
         Assert.Equal(new[] { "101", "201", "301", "402", "501", "601" },
             cj.allCJData.Select(p => p["id"].ToString()).OrderBy(id => id));
-        cj.REF();
+        cj.RefreshJnTan();
         Assert.False(dot.activeSelf);
 
         foreach (AchievementType type in Enum.GetValues<AchievementType>())
