@@ -69,13 +69,12 @@ public class DemoCell : ScrollCell
             text.text = SetCtrl.Instance.toggol3.isOn ? data["name"].ToString() : data["local_name"].ToString();
             imgText.text = string.Empty;
 
-            img.sprite = Game.Instance.GetAnimalSpr(int.Parse(data["animal_level"].ToString()));
+            img.sprite = Game.Instance.GetAnimalSpr(level);
 
             id = data["id"].ToString();
             string priceStr = Data.GetAnimalPrice(id);
             // The saved price is parsed as an int, then held as a float.
-            float priceInt = int.Parse(priceStr);
-            goldCount = priceInt;
+            goldCount = int.Parse(priceStr);
             priceText.text = NumManage.IntToStr(goldCount);
             // When gold is short, the button is disabled and greyed rather than hidden.
             if (Data.goldNum < goldCount)
@@ -112,8 +111,7 @@ public class DemoCell : ScrollCell
 
         SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
         // A false result means there is no room, so nothing is bought or charged.
-        bool isHave=Game.Instance.HasFreePoint();
-        if(!isHave)
+        if(!Game.Instance.HasFreePoint())
         {
             Game.Instance.NotSpaceTrue();
             Debug.Log("空间不足");

@@ -98,7 +98,7 @@ public class Game : MonoBehaviour
         isZidong = true;
         StartCoroutine("ZiDong");
 
-        SetCtrl.Instance.Toggol3();
+        SetCtrl.Instance.SetLanguage();
     }
     void InitGame()
     {

@@ -18,7 +18,7 @@ public class GliftBocCtrl : MonoBehaviour
 
     public Image FXImage;
     public List<Sprite> FXSprites;
-    bool isOn = true;
+    bool canUpgrade = true;
     private Transform Box;
     void Start()
     {
@@ -73,9 +73,9 @@ public class GliftBocCtrl : MonoBehaviour
     private void OnClickBtn()
     {
         SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
-        // isOn true means the single upgrade is unused; the first press raises num by one, the
-        // next press closes.
-        if (isOn)
+        // canUpgrade holds while the single upgrade is unused; the first press raises num by one,
+        // the next press closes.
+        if (canUpgrade)
         {
             num++;
             animalName.text = Data.GetNameForLevel(num);
@@ -83,7 +83,7 @@ public class GliftBocCtrl : MonoBehaviour
             IsOn.SetActive(true);
             IsOn.GetComponent<AdaptiveText>().text = SetCtrl.Instance.toggol3.isOn ? "升级成功" : "Has been upgraded!";
             CloseBtn.transform.Find("gliftboxBtn").GetComponent<Text>().text = SetCtrl.Instance.toggol3.isOn ? "关闭" : "Close";
-            isOn = false;
+            canUpgrade = false;
         }
         else
             OnClose();
@@ -103,7 +103,7 @@ public class GliftBocCtrl : MonoBehaviour
     /// </summary>
     private void OnDisable()
     {
-        isOn = true;
+        canUpgrade = true;
         CloseBtn.transform.Find("gliftboxBtn").GetComponent<Text>().text = SetCtrl.Instance.toggol3.isOn ? "开始" : "GO";
         IsOn.SetActive(false);
     }

@@ -35,7 +35,6 @@ public class OnMouse : MonoBehaviour,IEndDragHandler,IBeginDragHandler
     public void OnEndDrag(PointerEventData data)
     {
         Vector3 endV3 = Input.mousePosition;
-        Vector3 dragV3 = endV3 - startV3;
         float x = endV3.x - startV3.x;
         // Horizontal swipes longer than 100 pixels step count. Shorter drags only snap content
         // back to the current page.

@@ -25,7 +25,7 @@ public class SetCtrl : MonoBehaviour
     {
         Instance = this;
         Data.GetLanguageData();
-        Toggol3();
+        SetLanguage();
         // Once inactive, Start waits until the panel is first opened. Listeners and textDic are
         // not set up before then.
         gameObject.SetActive(false);
@@ -41,10 +41,10 @@ public class SetCtrl : MonoBehaviour
             AudioCtrl();
         });
         toggol2.onValueChanged.AddListener((bool value) => {
-            Toggol2();
+            SetSound();
         });
         toggol3.onValueChanged.AddListener((bool value) => {
-            Toggol3();
+            SetLanguage();
         });
         for (int i = 0; i < textList.Count; i++)
         {
@@ -74,11 +74,11 @@ public class SetCtrl : MonoBehaviour
         return true;
     }
 
-    void Toggol2()
+    void SetSound()
     {
         SoundCtrl.Instance.ON_OFF = toggol2.isOn;
     }
-    public void Toggol3()
+    public void SetLanguage()
     {
         for (int i = 0; i < textList.Count; i++)
         {

@@ -41,10 +41,10 @@ public class SinglCJCtrl : ScrollCell
         JsonData p = (JsonData)DataObject;
         num= int.Parse(p["num"].ToString());
         type= int.Parse(p["type"].ToString());
-        float data = ChengJiuCtrl.Instance.GetCountForType((AchievementType)type);
+        float count = ChengJiuCtrl.Instance.GetCountForType((AchievementType)type);
         // Fill is count divided by num; for example, 3 of 10 gives 0.3. Image clamps the fill to 1
         // once the goal is passed.
-        progressIMage.fillAmount = data / num;
+        progressIMage.fillAmount = count / num;
         Debug.Log(SetCtrl.Instance.toggol3.name);
         // The toggle on shows "name"/"content"; off shows the "local_" fields.
         CJName.text = SetCtrl.Instance.toggol3.isOn? p["name"].ToString(): p["local_name"].ToString();
@@ -57,7 +57,7 @@ public class SinglCJCtrl : ScrollCell
             trophy.sprite = Game.Instance.GetSprite(index);
         }
         // Claiming is possible only once the count reaches num.
-        if (data <num)
+        if (count <num)
         {
             Btn.enabled = false;
             Btn.gameObject.GetComponent<Image>().sprite = Resources.Load("Texture/jiangbei/huise", typeof(Sprite)) as Sprite;
@@ -77,7 +77,7 @@ public class SinglCJCtrl : ScrollCell
         SoundCtrl.Instance.PlayAudio("1", "oncClickBtn");
        Data.GoldCalculate(rewardCount);
         TopCtrl.Instance.RefreshGold();
-        ChengJiuCtrl.Instance.StartFx(Btn.gameObject.transform);
+        ChengJiuCtrl.Instance.StartFx(Btn.transform);
         ChengJiuCtrl.Instance.AddLevelForType((AchievementType)type, 1);
         ChengJiuCtrl.Instance.Init();
     }

@@ -68,15 +68,15 @@ public class SoundCtrl : MonoBehaviour {
                 return;
             }
         }
-        SoundData data2 = new SoundData();
+        SoundData newData = new SoundData();
         // The soundObj prefab must carry an AudioSource, or the next line fails.
-        GameObject gameObject = Instantiate(soundObj, transform);
-        AudioSource audioSource2 = gameObject.GetComponent<AudioSource>();
-        audioSource2.clip = clip;
-        audioSource2.Play();
-        data2.obj = gameObject;
-        data2.type = type;
-        dataList.Add(data2);
+        GameObject sound = Instantiate(soundObj, transform);
+        AudioSource newSource = sound.GetComponent<AudioSource>();
+        newSource.clip = clip;
+        newSource.Play();
+        newData.obj = sound;
+        newData.type = type;
+        dataList.Add(newData);
     }
 }
 /// <summary>

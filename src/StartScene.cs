@@ -15,10 +15,10 @@ public class StartScene : MonoBehaviour {
     private List<Sprite> sprites = new List<Sprite>();//图片集合
     private bool ON_OFF;//循环标记
     AsyncOperation asyn;//异步操作
-    private RectTransform rext;//UI
+    private RectTransform flowRect;//UI
     // Use this for initialization
     void Start () {
-        rext = flow.GetComponent<RectTransform>();
+        flowRect = flow.GetComponent<RectTransform>();
         ON_OFF = false;
         InitList();
         LoadScene();
@@ -57,31 +57,30 @@ public class StartScene : MonoBehaviour {
     IEnumerator Progress()
     {
         float allProgress = 100;//总进度
-        float residueProgress = 0;//增加量
-        float isProgress = 0;//场景加载进度
-        float onProgress = 0;//场景增加进度
-        float yesProgress = 0;//赋值
-        Vector3 v3 = new Vector3();
+        float tickCount = 0;//增加量
+        float loadProgress = 0;//场景加载进度
+        float timedProgress = 0;//场景增加进度
+        float shownProgress = 0;//赋值
         while (ON_OFF)
         {
-            residueProgress += 1f;//增加进度
+            tickCount += 1f;//增加进度
             // Dividing by 0.9 maps the 0.9 ceiling to 1.
-            isProgress = asyn.progress / 0.9f;//获取加载进度并进行处理，0.9为一
-            onProgress = residueProgress / allProgress;//计算当前进度
+            loadProgress = asyn.progress / 0.9f;//获取加载进度并进行处理，0.9为一
+            timedProgress = tickCount / allProgress;//计算当前进度
             // The bar shows the smaller of real progress and a timed ramp. The ramp adds 1/100
             // every 0.04 s, so the bar takes at least about 4 seconds to fill.
-            if(isProgress < onProgress)
+            if(loadProgress < timedProgress)
             {
-                yesProgress = isProgress;
+                shownProgress = loadProgress;
             }
             else
             {
-                yesProgress = onProgress;
+                shownProgress = timedProgress;
             }
-            slider.fillAmount = yesProgress;//填充图颜色
+            slider.fillAmount = shownProgress;//填充图颜色
             // Example: progress 0.5 gives Round(57.5) = 58. The index is clamped to 0..98, so the
             // last frame is reached at about 0.85 progress.
-            int index =(int)Mathf.Round(yesProgress*117-1);//火焰图片下标
+            int index =(int)Mathf.Round(shownProgress*117-1);//火焰图片下标
             if (index < 0)
                 index = 0;
             else if (index > sprites.Count-1)
@@ -91,9 +90,8 @@ public class StartScene : MonoBehaviour {
             {
                 asyn.allowSceneActivation = true;//加载完成，转入场景
             }
-            v3.z = (yesProgress*360);
             // The flame turns twice while the bar fills.
-            rext.rotation = Quaternion.Euler(0, 0, (yesProgress*360)*2);//火焰旋转动画
+            flowRect.rotation = Quaternion.Euler(0, 0, (shownProgress*360)*2);//火焰旋转动画
 
             yield return new WaitForSeconds(0.04f);
         }
