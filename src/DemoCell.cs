@@ -75,7 +75,7 @@ public class DemoCell : ScrollCell
             string priceStr = Data.GetAnimalPrice(id);
             // The saved price is parsed as an int, then held as a float.
             goldCount = int.Parse(priceStr);
-            priceText.text = NumManage.IntToStr(goldCount);
+            priceText.text = NumManage.NumToStr(goldCount);
             // When gold is short, the button is disabled and greyed rather than hidden.
             if (Data.goldNum < goldCount)
             {

@@ -226,7 +226,7 @@ public class Game : MonoBehaviour
         offlineGold = speed * us;
         Data.goldNum += offlineGold;
         TopCtrl.Instance.RefreshGold();
-        BackPage.transform.Find("GlodText").GetComponent<Text>().text = NumManage.IntToStr(offlineGold);
+        BackPage.transform.Find("GlodText").GetComponent<Text>().text = NumManage.NumToStr(offlineGold);
         Button btn1 = BackPage.transform.Find("Image/Button").GetComponent<Button>();
         Button btn2 = BackPage.transform.Find("Image/Button (1)").GetComponent<Button>();
         // Listeners are added on every call and never removed, so each restore in one session
@@ -260,7 +260,7 @@ public class Game : MonoBehaviour
             TopCtrl.Instance.RefreshGold();
             BackPage.SetActive(false);
             GetGloadPage.SetActive(true);
-            GetGloadPage.transform.Find("Text").GetComponent<Text>().text = NumManage.IntToStr(offlineGold * 2);
+            GetGloadPage.transform.Find("Text").GetComponent<Text>().text = NumManage.NumToStr(offlineGold * 2);
             var btn = GetGloadPage.transform.Find("Button").GetComponent<Button>();
             btn.onClick.AddListener(
                  delegate

@@ -26,7 +26,7 @@ public class GoldSpeed : MonoBehaviour {
         {
             yield return new WaitForSeconds(1);
             float count = Game.Instance.GetGoldSpeed();
-            text.text = NumManage.IntToStr(count);
+            text.text = NumManage.NumToStr(count);
             yield return new WaitForSeconds(5);
         }
     }

@@ -9,7 +9,7 @@ public class NumManage {
     /// Examples: 5 gives "5.00", 1500 gives "1.50k", 2340000 gives "2.34m". Negative numbers take
     /// the first branch. Only NaN fails every comparison and reaches the null return.
     /// </summary>
-    public static string IntToStr(float num)
+    public static string NumToStr(float num)
     {
         float unit=0;
         if ( num < 1000)//判断百位

@@ -50,7 +50,7 @@ public class SinglCJCtrl : ScrollCell
         CJName.text = SetCtrl.Instance.toggol3.isOn? p["name"].ToString(): p["local_name"].ToString();
         content.text = SetCtrl.Instance.toggol3.isOn ? p["content"].ToString() : p["local_content"].ToString();
         rewardCount = float.Parse(p["reward"].ToString());
-        reward.text = NumManage.IntToStr(rewardCount);
+        reward.text = NumManage.NumToStr(rewardCount);
         if (Game.Instance != null)
         {
             var index = int.Parse(p["index"].ToString());

@@ -34,7 +34,7 @@ public class TopCtrl : MonoBehaviour {
         {
             goldText = transform.Find("GoldCountText").GetComponent<Text>();
         }
-        goldText.text = NumManage.IntToStr(Data.goldNum);
+        goldText.text = NumManage.NumToStr(Data.goldNum);
     }
     /// <summary>
     /// 刷新经验值

@@ -20,7 +20,7 @@ public class RulesTests
     [InlineData(12300000000f, "12.3b")]
     public void IntToStrKeepsThreeFiguresWithItsUnit(float num, string text)
     {
-        Assert.Equal(text, NumManage.IntToStr(num));
+        Assert.Equal(text, NumManage.NumToStr(num));
     }
 
     [Fact]
