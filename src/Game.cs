@@ -114,8 +114,8 @@ public class Game : MonoBehaviour
         }
         CatDataModel _CM = JsonMapper.ToObject<CatDataModel>(saveData);
 
-        // The saved gold is set first, so the offline gold that GetOfflineGold then adds stays in the
-        // total.
+        // The saved gold is set first, so the offline gold that GetOfflineGold then adds stays in
+        // the total.
         Data.goldNum = _CM.Gold;
         GetOfflineGold(_CM.time, _CM.speed);
         Data.experience = _CM.Exper;
